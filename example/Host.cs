@@ -1,0 +1,124 @@
+// The host's part: plays the Unity engine for this game. Unity builds each scene and prefab from files
+// that are not in this repository; here each scene is built in code with the objects, components,
+// fields and wiring the scene would give, then the stand-in's frame driver runs it.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+public static class Host
+{
+    static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>
+    {
+        { "MapPage", MapScene.Build },
+        { "Level1", Level1Scene.Build },
+        { "Level2", Level2Scene.Build },
+        { "Level3", Level3Scene.Build },
+        { "Level4", Level4Scene.Build },
+        { "Level5", Level5Scene.Build },
+        { "Level6", Level6Scene.Build },
+    };
+
+    static GameObject _prefabs;
+    static List<GameObject> _roots = new List<GameObject>();
+
+    public static IEnumerable<string> SceneNames => Scenes.Keys;
+    public static bool HasScene(string name) => Scenes.ContainsKey(name);
+    public static string CurrentScene => SceneManager.GetActiveScene().name;
+
+    /// <summary>Clears the engine, registers the prefabs and loads the scene as the engine does.</summary>
+    public static void Start(string scene)
+    {
+        FrameDriver.Reset();
+        _prefabs = new GameObject("Prefabs");
+        _prefabs.SetActive(false);
+        UnityEngine.Object.DontDestroyOnLoad(_prefabs);
+        CommonPrefabs.Register();
+        Level1Scene.RegisterPrefabs();
+        Level2Scene.RegisterPrefabs();
+        Level3Scene.RegisterPrefabs();
+        Level4Scene.RegisterPrefabs();
+        Level5Scene.RegisterPrefabs();
+        SceneManager.sceneLoaded += (s, mode) => BuildScene(s.name);
+        SceneManager.LoadScene(scene);
+    }
+
+    static void BuildScene(string name)
+    {
+        _roots.Clear();
+        Scenes[name]();
+        // The scene's fields are all set before any Awake runs, as when Unity loads a scene file.
+        foreach (var root in _roots)
+        {
+            root.SetActive(true);
+        }
+    }
+
+    public static void Run(float seconds) => FrameDriver.Run(seconds);
+
+    /// <summary>A scene root, kept inactive until the whole scene is built.</summary>
+    public static GameObject Root(string name)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.SetActive(false);
+        _roots.Add(go);
+        return go;
+    }
+
+    /// <summary>A prefab root registered for Resources.Load under path.</summary>
+    public static GameObject Prefab(string path)
+    {
+        var go = Obj(path.Substring(path.LastIndexOf('/') + 1), _prefabs.transform);
+        Resources.Register(path, go);
+        return go;
+    }
+
+    public static GameObject Obj(string name, Transform parent, bool active = true)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    public static T Add<T>(string name, Transform parent, bool active = true) where T : Component
+    {
+        return Obj(name, parent, active).AddComponent<T>();
+    }
+
+    public static T Add<T>(Component to) where T : Component => to.gameObject.AddComponent<T>();
+
+    public static Sprite Sprite(string name)
+    {
+        var sprite = UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.one * 0.5f);
+        sprite.name = name;
+        return sprite;
+    }
+
+    /// <summary>A player's drag of a tool from where it is to a world point, one drag step a frame.</summary>
+    public static void Drag(Component tool, Vector3 to, int steps = 10)
+    {
+        var from = tool.transform.position;
+        var data = new PointerEventData(null) { position = from };
+        foreach (var h in tool.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
+        for (var i = 1; i <= steps; i++)
+        {
+            data.position = Vector3.Lerp(from, to, (float)i / steps);
+            Input.mousePosition = data.position;
+            foreach (var h in tool.GetComponents<IDragHandler>()) h.OnDrag(data);
+            FrameDriver.RunFrame();
+        }
+        foreach (var h in tool.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
+    }
+
+    /// <summary>A player's tap on an object: pointer down, up and click.</summary>
+    public static void Tap(Component target)
+    {
+        var data = new PointerEventData(null) { position = target.transform.position };
+        Input.mousePosition = data.position;
+        foreach (var h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+        foreach (var h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+        foreach (var h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+    }
+}

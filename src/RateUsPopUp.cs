@@ -1,0 +1,13 @@
+public class RateUsPopUp : BasePopUp
+{
+    public void OnRateClick()
+    {
+        UnlockManager.instance.SetRateused();
+        Close();
+    }
+
+    public void OnCloseBtnClick()
+    {
+        Close();
+    }
+}
