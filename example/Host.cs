@@ -35,11 +35,13 @@ public static class Host
         _prefabs.SetActive(false);
         UnityEngine.Object.DontDestroyOnLoad(_prefabs);
         CommonPrefabs.Register();
+        MapScene.RegisterPrefabs();
         Level1Scene.RegisterPrefabs();
         Level2Scene.RegisterPrefabs();
         Level3Scene.RegisterPrefabs();
         Level4Scene.RegisterPrefabs();
         Level5Scene.RegisterPrefabs();
+        Level6Scene.RegisterPrefabs();
         SceneManager.sceneLoaded += (s, mode) => BuildScene(s.name);
         SceneManager.LoadScene(scene);
     }
