@@ -13,7 +13,9 @@ public static class CommonPrefabs
             present.presents[i] = Host.Obj("Present" + (i + 1), present.transform, false);
         }
         Host.Prefab("RateUsPopUp").AddComponent<RateUsPopUp>();
-        Host.Prefab("IapPopUp").AddComponent<IapPopUp>();
+        var iap = Host.Prefab("IapPopUp").AddComponent<IapPopUp>();
+        iap.container = Host.Obj("Container", iap.transform).transform;
+        Host.Add<ToolIconButton>("ToolIcon", iap.container).lockObj = Host.Obj("Lock", iap.container.GetChild(0));
         var confirm = Host.Prefab("ConfirmPopUp").AddComponent<ConfirmPopUpController>();
         confirm.txtInfo = Host.Add<Text>("Info", confirm.transform);
         var checkList = Host.Prefab("MakeupChecklistPopup").AddComponent<CheckListPopup>();

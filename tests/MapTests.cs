@@ -1,0 +1,220 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MapTests : GameTest
+{
+    static MapPageViewController View => MapPageManager.Instance.viewController;
+    static bool Locked(int level) => View.levels[level - 1].Find("Lock").gameObject.activeSelf;
+    static T Popup<T>(string name) where T : Component => GameObject.Find(name)?.GetComponent<T>();
+    static int Count(string line) => Debug.Logged.Count(l => l == line);
+    static ToolIconButton Icon(IapPopUp popup) => popup.container.GetChild(0).GetComponent<ToolIconButton>();
+
+    static void CompleteLevels(int n)
+    {
+        for (var i = 0; i < n; i++) UnlockManager.instance.SaveLvCompleteCount();
+    }
+
+    // --- the jobs of issue 6 ---
+
+    [Fact]
+    public void Map_ShowsUnlockedLevels_PlaysNewUnlockOnce_AndTapLoadsLevel()
+    {
+        BasePageManager.sharedData["UnlockedMap"] = 3;
+        StartScene("MapPage", 3);
+        FrameDriver.RunFrame();
+        Assert.Equal(100, MapPageManager.Instance.uiController.topButtons[0].anchoredPosition.y);
+        Assert.Equal(new[] { false, false, true, true, true, true }, Enumerable.Range(1, 6).Select(Locked));
+        Run(1.5f);
+        Assert.All(MapPageManager.Instance.uiController.topButtons, b => Assert.Equal(-60, b.anchoredPosition.y, 3));
+        Assert.True(Logged("sound: UI/unlock") && Logged("block layer shown") && Logged("block layer removed"));
+        Assert.False(Locked(3));
+        Assert.True(Locked(4));
+
+        Host.Start("MapPage");
+        Run(1.5f);
+        Assert.False(Logged("sound: UI/unlock"));
+        Assert.False(Locked(3));
+        View.OnLevelClick(3);
+        Run(0.1f);
+        Assert.Equal("Level3", Host.CurrentScene);
+    }
+
+    [Fact]
+    public void Map_AsksRatingOnThirdLevel_AndNoMoreOnceUsed()
+    {
+        CompleteLevels(3);
+        StartScene("MapPage", 4);
+        Run(0.5f);
+        Assert.True(Logged("popup open: RateUsPopUp"));
+        Popup<RateUsPopUp>("RateUsPopUp").OnRateClick();
+        Run(0.5f);
+        Assert.True(Logged("popup closed: RateUsPopUp"));
+
+        CompleteLevels(3);
+        Host.Start("MapPage");
+        Run(0.5f);
+        Assert.False(Logged("popup open: RateUsPopUp"));
+    }
+
+    [Theory]
+    [InlineData(2)]
+    [InlineData(3)]
+    [InlineData(4)]
+    [InlineData(5)]
+    [InlineData(6)]
+    public void LockedLevel_ShowsPurchasePopup_AndStartsOnceMapReachesIt(int level)
+    {
+        StartScene("MapPage", level - 1);
+        Run(0.1f);
+        var started = false;
+        MapPageManager.Instance.ShowSceneLock("Level" + level, () => started = true);
+        Run(0.5f);
+        var popup = Popup<IapPopUp>("IapPopUp");
+        Assert.Equal(IapPopUp.IapShopType.Full_Level, popup.shopType);
+        popup.OnCloseBtnClick();
+        Run(0.5f);
+        Assert.False(started);
+        Assert.Equal("MapPage", Host.CurrentScene);
+
+        UnlockManager.instance.SetMapLevel(level);
+        Debug.Logged.Clear();
+        MapPageManager.Instance.ShowSceneLock("Level" + level, () => started = true);
+        Assert.True(started);
+        Assert.False(Logged("popup open: IapPopUp"));
+    }
+
+    [Fact]
+    public void BoughtContent_UnlocksOpenPopupIcons_FullVersionLeavesThemLocked()
+    {
+        StartScene("MapPage", 1);
+        Run(0.1f);
+        MapPageManager.Instance.ShowSceneLock("Level2", () => { });
+        Run(0.5f);
+        var icon = Icon(Popup<IapPopUp>("IapPopUp"));
+        Assert.True(icon.IsLocked);
+        UnlockManager.instance.SetUnlockFullVersion(true);
+        Assert.True(icon.IsLocked);
+        UnlockManager.instance.SetUnlockAllContent(true);
+        Assert.False(icon.IsLocked);
+    }
+
+    // --- the rules they rest on ---
+
+    [Theory]
+    [InlineData(0, false, false)]
+    [InlineData(2, false, false)]
+    [InlineData(4, false, false)]
+    [InlineData(6, false, true)]
+    [InlineData(9, false, true)]
+    [InlineData(3, true, false)]
+    public void Rating_AskedOnlyOnMultiplesOfThree_UntilUsed(int completed, bool used, bool asked)
+    {
+        CompleteLevels(completed);
+        if (used) UnlockManager.instance.SetRateused();
+        StartScene("MapPage", 6);
+        Run(0.5f);
+        Assert.Equal(asked, Logged("popup open: RateUsPopUp"));
+    }
+
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    [InlineData(4)]
+    [InlineData(5)]
+    public void MapLevel_LocksLevelsBeyondIt_AndTapOnThemLoadsNothing(int mapLevel)
+    {
+        if (mapLevel == 0) Host.Start("MapPage"); // fresh install: the map starts at level 1
+        else StartScene("MapPage", mapLevel);
+        var reached = System.Math.Max(mapLevel, 1);
+        Run(0.5f);
+        Assert.Equal(Enumerable.Range(1, 6).Select(l => l > reached), Enumerable.Range(1, 6).Select(Locked));
+        View.OnLevelClick(reached + 1);
+        Run(0.5f);
+        Assert.True(Logged("sound: UI/lock"));
+        Assert.Equal("MapPage", Host.CurrentScene);
+        View.OnLevelClick(reached);
+        Run(0.1f);
+        Assert.Equal("Level" + reached, Host.CurrentScene);
+    }
+
+    [Theory]
+    [InlineData(true, false)]
+    [InlineData(false, true)]
+    public void SceneLock_PurchaseStartsLockedLevel_BeforeOrWhilePopupOpen(bool allContent, bool boughtBefore)
+    {
+        StartScene("MapPage", 1);
+        Run(0.1f);
+        var started = false;
+        void Buy()
+        {
+            if (allContent) UnlockManager.instance.SetUnlockAllContent(true);
+            else UnlockManager.instance.SetUnlockFullVersion(true);
+        }
+        if (boughtBefore) Buy();
+        MapPageManager.Instance.ShowSceneLock("Level6", () => started = true);
+        Assert.Equal(boughtBefore, started);
+        if (boughtBefore) return;
+        Run(0.5f);
+        Buy();
+        Popup<IapPopUp>("IapPopUp").OnCloseBtnClick();
+        Run(0.5f);
+        Assert.True(started);
+    }
+
+    [Theory]
+    [InlineData(true, false)]
+    [InlineData(false, true)]
+    public void PopupOpenedAfterPurchase_UnlocksIconsOnlyForAllContent(bool allContent, bool locked)
+    {
+        StartScene("MapPage", 1);
+        Run(0.1f);
+        if (allContent) UnlockManager.instance.SetUnlockAllContent(true);
+        else UnlockManager.instance.SetUnlockFullVersion(true);
+        var popup = BasePopUp.Show<IapPopUp>("IapPopUp");
+        Run(0.5f);
+        Assert.Equal(locked, Icon(popup).IsLocked);
+    }
+
+    [Fact]
+    public void Loading_ChangesSceneAfterDelay_SurvivesIt_AndNewPageRemovesIt()
+    {
+        StartScene("MapPage", 1);
+        Run(0.5f);
+        var old = MapPageManager.Instance;
+        var loading = Loading.Create("MapPage", 0.5f);
+        Debug.Logged.Clear();
+        Run(0.4f);
+        Assert.Same(old, MapPageManager.Instance);
+        for (var i = 0; i < 30 && ReferenceEquals(old, MapPageManager.Instance); i++) FrameDriver.RunFrame();
+        Assert.False(ReferenceEquals(old, MapPageManager.Instance));
+        Assert.True(loading);
+        FrameDriver.RunFrame();
+        Assert.False(loading);
+        Run(0.5f);
+        Assert.True(Logged("sound: UI/RopeSwing"));
+    }
+
+    [Fact]
+    public void BlockLayer_ShownOnce_RemovedAfterDelay_UnlessShownAgain()
+    {
+        StartScene("MapPage", 1);
+        Run(0.1f);
+        BlockLayer.Show();
+        BlockLayer.Show("BlockLayer2");
+        Assert.Equal(1, Count("block layer shown"));
+        Assert.NotNull(GameObject.Find("BlockLayer"));
+        BlockLayer.Remove(0.5f);
+        Run(0.3f);
+        BlockLayer.Show();
+        Run(0.5f);
+        Assert.False(Logged("block layer removed"));
+        BlockLayer.Remove(0.5f);
+        Run(0.3f);
+        Assert.False(Logged("block layer removed"));
+        Run(0.3f);
+        BlockLayer.Remove();
+        Assert.Equal(1, Count("block layer removed"));
+        Assert.Null(GameObject.Find("BlockLayer"));
+    }
+}
