@@ -42,8 +42,8 @@ public class FinishPageManager : GamePageManager
             BlockLayer.Remove(0f);
             gameViewController.ShowStory(() =>
             {
-                // The top buttons drop in 2s after the story ends.
-                uiController.StartCoroutine(uiController.ShowUI(2f));
+                // The top buttons drop as the story ends (the map loads 1s later).
+                uiController.StartCoroutine(uiController.ShowUI());
             });
         };
         gameViewController.StartPreLoad();
