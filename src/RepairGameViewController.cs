@@ -41,6 +41,7 @@ public class RepairGameViewController : BaseView
 		// back; each call also adds another handler.
 		story.OnStoryEnd += () =>
 		{
+			_isGameStart = true;
 			callBack();
 		};
 	}
