@@ -1,11 +1,179 @@
-// The host's part: the Level5 scene (placeholder until written).
+// The host's part: the Level5 scene (the flower gift) and its popups: flower paint, add flower, find bug, bow.
+using Bone2D;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
 public static class Level5Scene
 {
     public static void Build()
     {
+        var page = Host.Root("MakeFlowerPage").AddComponent<MakeFlowerPageManager>();
+        CommonPrefabs.Particles(page);
+        page.toolDoneParticle = Host.Add<ParticleSystem>("ToolDoneParticle", page.transform);
+
+        // The UI canvas: 100 canvas units to a world unit, its left edge at x -5.
+        var ui = Host.Root("UI").AddComponent<MakeFlowerUIController>();
+        ui.transform.position = new Vector3(-5, 0, 0);
+        ui.transform.localScale = Vector3.one * 0.01f;
+        ui.btnHome = Rect("BtnHome", ui.transform, 0, 100);
+        ui.btnStore = Rect("BtnStore", ui.transform, 100, 100);
+        ui.btnMoregame = Rect("BtnMoregame", ui.transform, 200, 100);
+        ui.firstBar = Rect("FirstBar", ui.transform, -90, 0);
+        Host.Obj("Bg", ui.firstBar);
+        ui.secondBar = Rect("SecondBar", ui.transform, -120, 0);
+        Host.Obj("Content", Host.Obj("Viewport", Host.Obj("ScrollBar", ui.secondBar).transform).transform);
+        ui.toyIcons = Buttons("ToyIcons", ui.transform, "Toy", 4);
+        var bottom = Host.Add<StoryBottomText>("BottomText", ui.transform);
+        bottom.headIcon = Host.Add<Image>("HeadIcon", bottom.transform);
+        bottom.text = Host.Add<Text>("Text", bottom.transform);
+
+        var view = Host.Add<MakeFlowerGameViewController>("GameView", Host.Root("World").transform, false);
+        var arm = Host.Add<Armature>("Character", view.transform);
+        arm.animator = Host.Add<Animator>(arm);
+        arm.anims = new[] { "give", "idle" };
+        view.mainArmature = arm;
+        view.levelDone = Host.Add<ParticleSystem>("LevelDone", view.transform);
+        var story = Story<Level5Story>("Story", view.transform, bottom, "Level5 line ", "Vo/lv5_");
+        story.mainArmature = arm;
+        view.story = story;
+        var finish = Story<Level5FinishStory>("FinishStory", view.transform, bottom, "Level5 finish line ", "Vo/lv5_f");
+        finish.mainArmature = arm;
+        finish.enabled = false;
+        view.finishStory = finish;
+
+        view.flower = At(Host.Obj("Flower", view.transform, false), 2, 1);
+        view.flowerPainter = Host.Add<RenderTexturePainter>("Canvas", view.flower);
+        view.flowerPattern = Host.Add<SpriteRenderer>("Pattern", view.flower);
+        view.flowerStickerContainer = Host.Obj("Stickers", view.flower).transform;
+        view.toysParent = Slots("Toys", view.transform, -1, -2);
+        view.handtoysParent = Slots("HandToys", arm.transform, 0, -1);
+        view.flowerContainer = At(Host.Obj("Bunch", view.transform), 1, 0);
+        view.handItemParent = Host.Obj("HandItem", arm.transform).transform;
+        view.bowknot = Host.Add<SpriteRenderer>("Bowknot", view.transform, false);
+        view.bowknot.transform.position = new Vector3(0, 2, 0);
+        view.handBowknot = Host.Add<SpriteRenderer>("HandBowknot", arm.transform);
+
+        // Tools 1 to 5 on the first bar, each with its target in the view: flower, toys, bunch, bugs, bow.
+        var targets = new[] { new Vector2(2, 1), new Vector2(-1, -2), new Vector2(1, 0), new Vector2(1.5f, -0.5f), new Vector2(0, 2) };
+        var hovers = new UnityAction<CollisionTriggerTool>[] { view.OnTool1HoverTarget, view.OnTool2HoverTarget,
+            view.OnTool3HoverTarget, view.OnTool4HoverTarget, view.OnTool5HoverTarget };
+        view.tools = new UIToolCompleteCheck[5];
+        for (var i = 0; i < 5; i++)
+        {
+            var tool = Rect("Tool" + (i + 1), ui.firstBar, 0, 200 - 100 * i).gameObject;
+            tool.AddComponent<Image>();
+            view.tools[i] = tool.AddComponent<UIToolCompleteCheck>();
+            view.tools[i].touchEnable = i == 0;
+            tool.AddComponent<UGUIDrag>();
+            var trigger = tool.AddComponent<CollisionTriggerTool>();
+            var target = At(Host.Obj("Target" + (i + 1), view.transform), targets[i].x, targets[i].y).gameObject.AddComponent<BoxCollider2D>();
+            target.size = new Vector2(0.5f, 0.5f);
+            trigger.targets = new Collider2D[] { target };
+            trigger.onHover.AddListener(hovers[i]);
+        }
+
+        page.uiController = ui;
+        page.gameViewController = view;
+        CommonPrefabs.PopupLayer();
     }
 
     public static void RegisterPrefabs()
     {
+        var paint = Host.Prefab("FlowerPaintPopup").AddComponent<FlowerPaintPopupController>();
+        paint.container = Host.Obj("Content", paint.transform).transform;
+        paint.canvasPaint = Host.Add<RenderTexturePainter>("Canvas", paint.container);
+        paint.pattern = Host.Add<SpriteRenderer>("Pattern", paint.container);
+        paint.stickerContainer = Board(paint.container);
+        Buttons("Patterns", paint.container, "Pattern", 3);
+        Buttons("Stickers", paint.container, "Sticker", 3);
+
+        var add = Host.Prefab("AddFlowerPopup").AddComponent<AddFlowerPopupController>();
+        add.container = Host.Obj("Content", add.transform).transform;
+        add.stickerContainer = Board(add.container);
+        add.secondContent = Rect("SecondContent", add.container, 0, -300);
+        add.bigFlowerIcons = Buttons("BigFlowers", add.container, "Big", 3);
+        add.middleFlowerIcons = Buttons("MiddleFlowers", add.container, "Middle", 3);
+        add.smallFlowerIcons = Buttons("SmallFlowers", add.container, "Small", 3);
+
+        var bugs = Host.Prefab("FindBugPopup").AddComponent<FindBugPopupController>();
+        bugs.container = Host.Obj("Content", bugs.transform).transform;
+        bugs.doneParticle = Host.Add<ParticleSystem>("DoneParticle", bugs.container);
+        bugs.bugsParent = Rect("Bugs", bugs.container, 0, 0);
+        for (var i = 0; i < 3; i++)
+        {
+            var bug = At(Host.Obj("Bug" + (i + 1), bugs.bugsParent), i - 1, 0);
+            bug.gameObject.AddComponent<UITouchScale>();
+            bug.gameObject.AddComponent<ClickBug>();
+            Host.Add<SpriteRenderer>("Body", bug).gameObject.AddComponent<Armature>();
+        }
+
+        var bow = Host.Prefab("ChooseBowknotPopup").AddComponent<ChooseBowknotPopupController>();
+        bow.container = Host.Obj("Content", bow.transform).transform;
+        bow.flyBowknot = Host.Add<SpriteRenderer>("FlyBowknot", bow.container);
+        bow.flyBowknot.color = Color.clear;
+        bow.closeBtn = Host.Add<DisplaySpriteFrames>("CloseBtn", bow.container);
+        bow.closeBtn.gameObject.AddComponent<Image>();
+        bow.closeBtn.displaySpriteList = new[] { Host.Sprite("btn_close"), Host.Sprite("btn_ok") };
+        Buttons("Bows", bow.container, "Bow", 3);
+    }
+
+    static RectTransform Rect(string name, Transform parent, float x, float y)
+    {
+        var rect = (RectTransform)Host.Obj(name, parent).transform;
+        rect.anchoredPosition = new Vector2(x, y);
+        return rect;
+    }
+
+    static Transform At(GameObject go, float x, float y)
+    {
+        go.transform.position = new Vector3(x, y, 0);
+        return go.transform;
+    }
+
+    // A bar of n buttons named prefix1..n, each with a child "Icon" showing the sprite its click hands on.
+    static RectTransform Buttons(string name, Transform parent, string prefix, int n)
+    {
+        var bar = Rect(name, parent, 0, 0);
+        bar.sizeDelta = new Vector2(100, 100 * n);
+        for (var i = 1; i <= n; i++)
+        {
+            Host.Add<Image>("Icon", Rect(prefix + i, bar, 0, 100 * (1 - i))).sprite = Host.Sprite(prefix + i);
+        }
+        return bar;
+    }
+
+    // Three sprite slots in a row.
+    static Transform Slots(string name, Transform parent, float x, float y)
+    {
+        var slots = At(Host.Obj(name, parent), x, y);
+        for (var i = 0; i < 3; i++)
+        {
+            Host.Add<SpriteRenderer>(name + (i + 1), slots).transform.localPosition = new Vector3(i * 0.5f, 0, 0);
+        }
+        return slots;
+    }
+
+    // The board stickers sit on: a UI-layer collider (a sticker dropped off it goes) holding the sticker container.
+    static Transform Board(Transform parent)
+    {
+        var board = Host.Obj("Board", parent);
+        board.layer = LayerMask.NameToLayer("UI");
+        board.AddComponent<BoxCollider2D>().size = new Vector2(4, 4);
+        return Host.Obj("Stickers", board.transform).transform;
+    }
+
+    static T Story<T>(string name, Transform parent, StoryBottomText bottom, string text, string voice) where T : LevelStoryBase
+    {
+        var story = Host.Add<T>(name, parent);
+        story.bottomText = bottom;
+        story.headIcons = new[] { Host.Sprite("head_girl") };
+        story.lines = new List<SoundTimeLinePlayer.TimeLineData>();
+        for (var i = 1; i <= 2; i++)
+        {
+            story.lines.Add(new SoundTimeLinePlayer.TimeLineData { filePath = voice + i, text = text + i, timeLine = 1 });
+        }
+        return story;
     }
 }
