@@ -180,7 +180,8 @@ public class Level1Tests : GameTest
         Run(7);
         Assert.Equal(end == "none" ? 0 : 1, UnlockManager.instance.GetLvCompleteCount());
         Assert.Equal(end == "none" ? 1 : System.Math.Max(2, mapLevel), UnlockManager.instance.GetUnlockMapLevel());
-        Assert.Equal(mapLevel < 2 && end != "none", BasePageManager.sharedData.ContainsKey("UnlockedMap"));
+        // The map, once reached, plays the unlock that the level told it of.
+        Assert.Equal(mapLevel < 2 && end != "none", BasePageManager.sharedData.ContainsKey("UnlockedMap") || Logged("sound: UI/unlock"));
         Assert.Equal(end == "present", Logged("popup open: PresentPopup"));
         Assert.Equal(end == "map" ? "MapPage" : "Level1", Host.CurrentScene);
     }

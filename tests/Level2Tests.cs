@@ -211,7 +211,8 @@ public class Level2Tests : GameTest
         PlayAllTools();
         Run(8);
         Assert.Equal(savedLevel, UnlockManager.instance.GetUnlockMapLevel());
-        Assert.Equal(mapLevel < 3, BasePageManager.sharedData.ContainsKey("UnlockedMap"));
+        // The map, once reached, plays the unlock that the level told it of.
+        Assert.Equal(mapLevel < 3, BasePageManager.sharedData.ContainsKey("UnlockedMap") || Logged("sound: UI/unlock"));
         Assert.Equal(1, UnlockManager.instance.GetLvCompleteCount());
         Assert.Equal(scene, Host.CurrentScene);
         Assert.Equal(!fullVersion, Logged("popup open: PresentPopup"));
