@@ -49,6 +49,7 @@ public static class Host
     static void BuildScene(string name)
     {
         _roots.Clear();
+        Debug.Log("scene loaded: " + name);
         Scenes[name]();
         // The scene's fields are all set before any Awake runs, as when Unity loads a scene file.
         foreach (var root in _roots)
