@@ -98,7 +98,8 @@ public static class Host
         return sprite;
     }
 
-    /// <summary>A player's drag of a tool from where it is to a world point, one drag step a frame.</summary>
+    /// <summary>A player's drag of a tool from where it is to a world point, one drag step a frame. As in Unity,
+    /// a tool that got deactivated meanwhile gets no more drag events.</summary>
     public static void Drag(Component tool, Vector3 to, int steps = 10)
     {
         var from = tool.transform.position;
@@ -108,10 +109,10 @@ public static class Host
         {
             data.position = Vector3.Lerp(from, to, (float)i / steps);
             Input.mousePosition = data.position;
-            foreach (var h in tool.GetComponents<IDragHandler>()) h.OnDrag(data);
+            if (tool.gameObject.activeInHierarchy) foreach (var h in tool.GetComponents<IDragHandler>()) h.OnDrag(data);
             FrameDriver.RunFrame();
         }
-        foreach (var h in tool.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
+        if (tool.gameObject.activeInHierarchy) foreach (var h in tool.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
     }
 
     /// <summary>A player's tap on an object: pointer down, up and click.</summary>

@@ -1,11 +1,210 @@
-// The host's part: the Level3 scene (placeholder until written).
+// The host's part: the Level3 scene (clean): the page, its UI (tool bar, second bar with the cleaner
+// and bag choices), the character with the spot, eye, lips and bag slots, the tweezer's and the
+// broom's items, the plate, both stories, and the cocoa popup prefab. World units; the canvas and
+// the popup layer are in pixels (scale 0.01).
+using System.Collections.Generic;
+using Bone2D;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
 public static class Level3Scene
 {
     public static void Build()
     {
+        var page = Host.Add<CleanPageManager>("CleanPageManager", Host.Root("Page").transform);
+        CommonPrefabs.Particles(page);
+        page.toolDoneParticle = Host.Add<ParticleSystem>("ToolDoneParticle", page.transform);
+
+        // The game view, shown by StartMakeup.
+        var view = page.gameViewController = Host.Add<CleanGameViewController>("GameView", Host.Root("Game").transform, false);
+        view.container = Host.Obj("Container", view.transform).transform;
+        var kim = view.mainArmature = Arm("Kim", view.container, "lv3standby", "kim drink");
+        var slots = Host.Obj("slots", kim.transform).transform;
+        var spot = Box("SpotCol", Art("Spot", slots, -1, 1, true).transform, 0, 0, 1, 1);
+        var eye = Box("EyeCol", Art("EyeBag", slots, -0.5f, 2, true).transform, 0, 0, 1.5f, 1.5f);
+        var lips = Box("Lips", kim.transform, -0.5f, 1.2f, 0.5f, 0.3f);
+        var bag = Box("BagSpot", kim.transform, -1.8f, -1.6f, 0.2f, 0.2f);
+        for (var i = 1; i <= 2; i++)
+        {
+            var slot = Host.Add<Slot>(i == 1 ? "Mbag1" : "Mbag 2", slots);
+            Host.Add<SpriteRenderer>("Empty", slot.transform);
+            Host.Add<SpriteRenderer>(i == 1 ? "BagFront" : "BagBack", slot.transform, false);
+        }
+        var dirts = new Collider2D[3];
+        for (var i = 0; i < dirts.Length; i++)
+        {
+            dirts[i] = Box("Col", Art("Dirt" + (i + 1), view.container, -1, -1 + i).transform, 0, 0, 0.6f, 0.6f);
+        }
+        var rubbish = new Collider2D[2];
+        for (var i = 0; i < rubbish.Length; i++)
+        {
+            rubbish[i] = Box("Col", Host.Obj("Rubbish" + (i + 1), view.container).transform, 0, 0, 0.8f, 0.5f);
+            rubbish[i].transform.parent.localPosition = new Vector3(-0.8f, i == 0 ? 0.35f : -0.35f);
+        }
+        var plate = view.plate = Host.Add<TweezerPlate>("Plate", view.transform, false);
+        plate.transform.localPosition = new Vector3(2.5f, -2);
+        plate.dropPoint = Host.Obj("DropPoint", plate.transform).transform;
+        plate.itemContainer = Host.Obj("Items", plate.transform).transform;
+
+        // The UI.
+        var ui = page.uiController = Host.Root("Canvas").AddComponent<CleanUIController>();
+        ui.transform.localScale = Vector3.one * 0.01f;
+        ui.btnHome = Rect("BtnHome", ui.transform, -400, 450);
+        ui.btnStore = Rect("BtnStore", ui.transform, 300, 450);
+        ui.btnMoregame = Rect("BtnMoregame", ui.transform, 400, 450);
+        ui.handTip = Rect("HandTip", ui.transform, 0, 0, false);
+        Host.Add<Image>("Hand", ui.handTip);
+        var bar = ui.firstBar = Rect("FirstBar", ui.transform, -90, 0);
+        Rect("Bg", bar, 0, 0);
+        var cleaner = Tool("Cleaner", bar, 250, true, view.OnTool1Hover, spot);
+        Host.Add<ParticleSystem>("Spray", cleaner.transform);
+        cleaner.onTouchBegin.AddListener(view.OnToolTouchBegin);
+        cleaner.onTouchEnd.AddListener(view.OnToolTouchEnd);
+        var tweezer = Tool("Tweezer", bar, 125, false, view.OnTool2Hover, dirts);
+        var tweezerArm = Arm("TweezerArm", tweezer.transform, "idle", "pick");
+        tweezerArm.gameObject.AddComponent<TweezerLogic>().item = Host.Add<SpriteRenderer>("Item", tweezerArm.transform, false);
+        var eyeTool = Tool("EyeTool", bar, 0, false, view.OnTool3Hover, eye);
+        eyeTool.loopSound = "Sounds/LV3/rub";
+        var bagTool = Tool("BagTool", bar, -125, false, view.OnTool4Hover, bag);
+        var coco = Tool("CocoTool", bar, -250, false, view.OnTool5Hover, lips);
+        Arm("CocoArm", coco.transform, "idle", "drink");
+        var cocoCheck = coco.GetComponent<UIToolCompleteCheck>();
+        cocoCheck.clickTool = true;
+        cocoCheck.onClick.AddListener(view.ShowMakeCocoPopup);
+        view.besomTool = (RectTransform)Tool("Besom", bar, 0, null, view.OnBesomHover, rubbish).transform;
+        view.besomTool.gameObject.SetActive(false);
+        view.besomTool.localScale = Vector3.zero;
+        view.tools = System.Array.ConvertAll(new[] { cleaner, tweezer, eyeTool, bagTool, coco }, t => t.GetComponent<UIToolCompleteCheck>());
+
+        ui.secondBar = Rect("SecondBar", ui.transform, -120, 0);
+        Rect("Content", Rect("Viewport", Rect("ScrollBar", ui.secondBar, 0, 0), 0, 0), 0, 0);
+        var close = Rect("CloseBtn", ui.secondBar, 0, -350, false).gameObject;
+        ui.SecondIcons = new[]
+        {
+            Choices("CleanerBar", ui.transform, close, "cleaner_", view.ChangeCleaner),
+            Choices("BagBar", ui.transform, close, "bag_", view.ChangeBag),
+        };
+
+        // The stories and their bottom text.
+        var bottom = Host.Add<StoryBottomText>("BottomText", ui.transform);
+        bottom.headIcon = Host.Add<Image>("Head", bottom.transform);
+        bottom.headIcon.transform.localPosition = new Vector3(-300, 0);
+        bottom.text = Host.Add<Text>("Text", bottom.transform);
+        var story = view.story = Story<Level3Story>("Level3Story", view.transform, true, bottom, "", 7);
+        story.mainArmature = kim;
+        var finish = view.finishStory = Story<Level3FinishStory>("Level3FinishStory", view.transform, false, bottom, "finish ", 31);
+        finish.mainArmature = kim;
+        story.storybg = finish.storybg = Host.Add<SpriteRenderer>("StoryBg", view.transform);
+
+        CommonPrefabs.PopupLayer().localScale = Vector3.one * 0.01f;
     }
 
     public static void RegisterPrefabs()
     {
+        var popup = Host.Prefab("MakeCocoPopup").AddComponent<MakeCocoPopupController>();
+        var p = popup.transform;
+        popup.handTip = Rect("HandTip", p, 0, 0, false);
+        popup.clickTip = Rect("ClickTip", p, 0, -50, false);
+        popup.mainArmature = Arm("Cup", p, "idle", "pour");
+        popup.mainArmature.transform.localPosition = new Vector3(0, -100);
+        var cup = Box("CupCol", popup.mainArmature.transform, 0, 0, 200, 200);
+        // Sugar comes in from the right, ice from the left, both to (200, 100).
+        popup.sugar = (RectTransform)Tool("Sugar", p, 100, null, popup.OnSugarHover, cup).transform;
+        popup.sugar.localPosition = new Vector3(968, 100);
+        popup.ice = (RectTransform)Tool("Ice", p, 100, null, popup.OnIceHover, cup).transform;
+        popup.ice.localPosition = new Vector3(-568, 100);
+        popup.sucker = Host.Add<Image>("Sucker", p);
+        popup.cream = Host.Add<Image>("Cream", p);
+        popup.sucker.color = popup.cream.color = new Color(1, 1, 1, 0);
+        popup.doneParticle = Host.Add<ParticleSystem>("DoneParticle", p);
+    }
+
+    static RectTransform Rect(string name, Transform parent, float x, float y, bool active = true)
+    {
+        var rect = (RectTransform)Host.Obj(name, parent, active).transform;
+        rect.localPosition = new Vector3(x, y);
+        return rect;
+    }
+
+    static Armature Arm(string name, Transform parent, params string[] anims)
+    {
+        var arm = Host.Add<Armature>(name, parent);
+        arm.animator = Host.Add<Animator>(arm);
+        arm.anims = anims;
+        return arm;
+    }
+
+    static BoxCollider2D Box(string name, Transform parent, float x, float y, float w, float h)
+    {
+        var box = Host.Add<BoxCollider2D>(name, parent);
+        box.transform.localPosition = new Vector3(x, y);
+        box.size = new Vector2(w, h);
+        return box;
+    }
+
+    // An item (or a slot) at x, y whose child 0 is its art; its collider goes after it.
+    static GameObject Art(string name, Transform parent, float x, float y, bool slot = false)
+    {
+        var go = Rect(name, parent, x, y).gameObject;
+        Host.Add<SpriteRenderer>("Art", go.transform).sprite = Host.Sprite(name);
+        if (slot)
+            go.AddComponent<Slot>();
+        return go;
+    }
+
+    // A dragged tool at local (0, y) of its bar; touch null: no UIToolCompleteCheck.
+    static CollisionTriggerTool Tool(string name, Transform bar, float y, bool? touch, UnityAction<CollisionTriggerTool> hover,
+        params Collider2D[] targets)
+    {
+        var go = Rect(name, bar, 0, y).gameObject;
+        go.AddComponent<Image>().sprite = Host.Sprite(name);
+        go.AddComponent<UGUIDrag>();
+        var tool = go.AddComponent<CollisionTriggerTool>();
+        tool.targets = targets;
+        tool.onHover.AddListener(hover);
+        if (touch != null)
+            go.AddComponent<UIToolCompleteCheck>().touchEnable = touch.Value;
+        return tool;
+    }
+
+    // A second-bar entry: a toggle group of three choices (child 1 holds the choice's picture);
+    // picking one calls pick with it and shows the bar's close button.
+    static RectTransform Choices(string name, Transform parent, GameObject close, string art, UnityAction<GameObject> pick)
+    {
+        var bar = Rect(name, parent, 2000, 2000);
+        bar.sizeDelta = new Vector2(160, 600);
+        var group = bar.gameObject.AddComponent<ToggleGroup>();
+        for (var i = 1; i <= 3; i++)
+        {
+            var toggle = Host.Add<Toggle>("Choice" + i, bar);
+            toggle.transform.localPosition = new Vector3(0, 400 - 200 * i);
+            toggle.group = group;
+            Host.Add<Image>("Bg", toggle.transform);
+            Host.Add<Image>("Icon", toggle.transform).sprite = Host.Sprite(art + i);
+            toggle.onValueChanged.AddListener(on =>
+            {
+                if (!on) return;
+                pick(toggle.gameObject);
+                close.SetActive(true);
+            });
+        }
+        return bar;
+    }
+
+    static T Story<T>(string name, Transform parent, bool active, StoryBottomText bottom, string kind, int count) where T : LevelStoryBase
+    {
+        var story = Host.Add<T>(name, parent, active);
+        story.bottomText = bottom;
+        story.headIcons = new[] { Host.Sprite("Kim"), Host.Sprite("Friend") };
+        story.lines = new List<SoundTimeLinePlayer.TimeLineData>();
+        for (var i = 1; i <= count; i++)
+        {
+            story.lines.Add(new SoundTimeLinePlayer.TimeLineData
+            {
+                filePath = "Vo/lv3_" + kind.Trim() + i, text = "Level3 " + kind + "line " + i, timeLine = i % 2 + 1,
+            });
+        }
+        return story;
     }
 }
