@@ -65,23 +65,35 @@ public class MapTests : GameTest
     [InlineData(6)]
     public void LockedLevel_ShowsPurchasePopup_AndStartsOnceMapReachesIt(int level)
     {
-        StartScene("MapPage", level - 1);
-        Run(0.1f);
-        var started = false;
-        MapPageManager.Instance.ShowSceneLock("Level" + level, () => started = true);
-        Run(0.5f);
+        StartScene("Level" + level, level - 1);
+        Run(3);
         var popup = Popup<IapPopUp>("IapPopUp");
         Assert.Equal(IapPopUp.IapShopType.Full_Level, popup.shopType);
+        Assert.DoesNotContain(Debug.Logged, l => l.StartsWith("story line:"));
         popup.OnCloseBtnClick();
         Run(0.5f);
-        Assert.False(started);
         Assert.Equal("MapPage", Host.CurrentScene);
 
-        UnlockManager.instance.SetMapLevel(level);
-        Debug.Logged.Clear();
-        MapPageManager.Instance.ShowSceneLock("Level" + level, () => started = true);
-        Assert.True(started);
+        StartScene("Level" + level, level);
+        Run(3);
         Assert.False(Logged("popup open: IapPopUp"));
+        Assert.Contains(Debug.Logged, l => l.StartsWith("story line:"));
+    }
+
+    [Theory]
+    [InlineData(true, false)]
+    [InlineData(false, true)]
+    public void Bought_LevelPageUnlocksIconsForAllContent_AndOnlyFullLevelTools(bool allContent, bool iconsLocked)
+    {
+        if (allContent) UnlockManager.instance.SetUnlockAllContent(true);
+        else UnlockManager.instance.SetUnlockFullVersion(true);
+        StartScene("Level3", 3);
+        Run(0.1f);
+        var ui = CleanPageManager.Instance.uiController;
+        var extras = ui.firstBar.GetComponentsInChildren<BaseTool>(true);
+        Assert.False(extras.Single(t => t.iapShopType == IapPopUp.IapShopType.Full_Level).IsLocked);
+        Assert.True(extras.Single(t => t.iapShopType == IapPopUp.IapShopType.All_Content).IsLocked);
+        Assert.All(ui.SecondIcons.SelectMany(i => i.GetComponentsInChildren<ToolIconButton>(true)), b => Assert.Equal(iconsLocked, b.IsLocked));
     }
 
     [Fact]

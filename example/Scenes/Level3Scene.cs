@@ -75,6 +75,13 @@ public static class Level3Scene
         view.besomTool = (RectTransform)Tool("Besom", bar, 0, null, view.OnBesomHover, rubbish).transform;
         view.besomTool.gameObject.SetActive(false);
         view.besomTool.localScale = Vector3.zero;
+        // Extras sold with the full level and with all content, locked until bought.
+        foreach (var type in new[] { IapPopUp.IapShopType.Full_Level, IapPopUp.IapShopType.All_Content })
+        {
+            var extra = Host.Add<BaseTool>(type + "Extra", bar);
+            extra.iapShopType = type;
+            extra.lockObj = Host.Obj("Lock", extra.transform);
+        }
         view.tools = System.Array.ConvertAll(new[] { cleaner, tweezer, eyeTool, bagTool, coco }, t => t.GetComponent<UIToolCompleteCheck>());
 
         ui.secondBar = Rect("SecondBar", ui.transform, -120, 0);
@@ -182,6 +189,8 @@ public static class Level3Scene
             toggle.group = group;
             Host.Add<Image>("Bg", toggle.transform);
             Host.Add<Image>("Icon", toggle.transform).sprite = Host.Sprite(art + i);
+            if (i == 3)
+                toggle.gameObject.AddComponent<ToolIconButton>().lockObj = Host.Obj("Lock", toggle.transform);
             toggle.onValueChanged.AddListener(on =>
             {
                 if (!on) return;
