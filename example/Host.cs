@@ -85,6 +85,14 @@ public static class Host
         return go;
     }
 
+    /// <summary>A UI object at (x, y) of its parent.</summary>
+    public static RectTransform Rect(string name, Transform parent, float x, float y, bool active = true)
+    {
+        var rect = (RectTransform)Obj(name, parent, active).transform;
+        rect.anchoredPosition = new Vector2(x, y);
+        return rect;
+    }
+
     public static T Add<T>(string name, Transform parent, bool active = true) where T : Component
     {
         return Obj(name, parent, active).AddComponent<T>();

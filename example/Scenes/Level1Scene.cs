@@ -59,15 +59,15 @@ public static class Level1Scene
         canvas.localScale = Vector3.one * 0.01f;
         canvas.position = new Vector3(-7, 0, 0);
         var ui = Host.Add<CureUIController>("UIController", canvas);
-        ui.btnHome = Rect("BtnHome", ui.transform, 0, 400);
-        ui.btnStore = Rect("BtnStore", ui.transform, 100, 400);
-        ui.btnMoregame = Rect("BtnMoregame", ui.transform, 200, 400);
-        ui.firstBar = Rect("FirstBar", ui.transform, -90, 0);
+        ui.btnHome = Host.Rect("BtnHome", ui.transform, 0, 400);
+        ui.btnStore = Host.Rect("BtnStore", ui.transform, 100, 400);
+        ui.btnMoregame = Host.Rect("BtnMoregame", ui.transform, 200, 400);
+        ui.firstBar = Host.Rect("FirstBar", ui.transform, -90, 0);
         Host.Obj("BarBg", ui.firstBar);
         view.tools = new UIToolCompleteCheck[5];
         for (var i = 0; i < 5; i++)
         {
-            var t = Rect("Tool" + (i + 1), ui.firstBar, 0, 200 - 100 * i);
+            var t = Host.Rect("Tool" + (i + 1), ui.firstBar, 0, 200 - 100 * i);
             Host.Add<Image>(t);
             Host.Add<UGUIDrag>(t);
             Host.Add<CollisionTriggerTool>(t);
@@ -83,7 +83,7 @@ public static class Level1Scene
         syringe.animator = Host.Add<Animator>(syringe);
         syringe.anims = new[] { "idle", "inject", "done" };
 
-        ui.secondBar = Rect("SecondBar", ui.transform, -120, 0);
+        ui.secondBar = Host.Rect("SecondBar", ui.transform, -120, 0);
         Host.Obj("Content", Host.Obj("Viewport", Host.Obj("ScrollBar", ui.secondBar).transform).transform);
         ui.SecondIcons = new[] { Icons(ui.transform, "IceBags", view.ChangeIceBag), Icons(ui.transform, "Patches", view.ChangePatch) };
 
@@ -109,12 +109,6 @@ public static class Level1Scene
         popup.stickerContainer = Host.Obj("Stickers", popup.container).transform;
     }
 
-    static RectTransform Rect(string name, Transform parent, float x, float y)
-    {
-        var rt = (RectTransform)Host.Obj(name, parent).transform;
-        rt.anchoredPosition = new Vector2(x, y);
-        return rt;
-    }
 
     static BoxCollider2D Box(string name, Transform parent, float x, float y)
     {
@@ -144,12 +138,12 @@ public static class Level1Scene
     // A second bar's choices: a toggle group of three, each with a frame and its icon (child 1).
     static RectTransform Icons(Transform parent, string name, System.Action<GameObject> onPick)
     {
-        var icons = Rect(name, parent, 0, 0);
+        var icons = Host.Rect(name, parent, 0, 0);
         icons.sizeDelta = new Vector2(100, 300);
         var group = Host.Add<ToggleGroup>(icons);
         for (var i = 1; i <= 3; i++)
         {
-            var item = Rect(name + i, icons, 0, 100 - 100 * i);
+            var item = Host.Rect(name + i, icons, 0, 100 - 100 * i);
             Host.Obj("Frame", item);
             Host.Add<Image>("Icon", item).sprite = Host.Sprite(name + "_" + i);
             var toggle = Host.Add<Toggle>(item);

@@ -16,10 +16,10 @@ public static class Level2Scene
         var canvas = Host.Root("Canvas").transform;
         canvas.localScale = Vector3.one * 0.01f;
         var ui = page.uiController = Host.Add<RepairUIController>("UI", canvas);
-        ui.btnHome = Rect("BtnHome", canvas, -300, 100);
-        ui.btnStore = Rect("BtnStore", canvas, 300, 100);
-        ui.btnMoregame = Rect("BtnMoregame", canvas, 200, 100);
-        ui.firstBar = Rect("FirstBar", canvas, -90, 0);
+        ui.btnHome = Host.Rect("BtnHome", canvas, -300, 100);
+        ui.btnStore = Host.Rect("BtnStore", canvas, 300, 100);
+        ui.btnMoregame = Host.Rect("BtnMoregame", canvas, 200, 100);
+        ui.firstBar = Host.Rect("FirstBar", canvas, -90, 0);
         Host.Add<Image>("Bg", ui.firstBar);
 
         var view = page.gameViewController = Host.Add<RepairGameViewController>("GameView", page.transform, false);
@@ -49,13 +49,13 @@ public static class Level2Scene
         view.bikePattern = Host.Add<SpriteRenderer>("Pattern", bike);
         view.stickerContainer = Host.Obj("Stickers", bike).transform;
         view.inflator = Host.Add<Inflator>("Inflator", view.container, false);
-        view.handClick = Rect("HandClick", canvas, 0, 0, false);
+        view.handClick = Host.Rect("HandClick", canvas, 0, 0, false);
 
         view.tools = new UIToolCompleteCheck[5];
         var targets = new Collider2D[][] { patches1, patches2, new[] { gearSlot }, new[] { bikeBody }, new[] { tyre } };
         for (var i = 0; i < 5; i++)
         {
-            var rect = Rect("Tool" + (i + 1), ui.firstBar, 0, 200 - 100 * i);
+            var rect = Host.Rect("Tool" + (i + 1), ui.firstBar, 0, 200 - 100 * i);
             Host.Add<Image>(rect);
             view.tools[i] = Host.Add<UIToolCompleteCheck>(rect);
             Host.Add<UGUIDrag>(rect);
@@ -108,12 +108,6 @@ public static class Level2Scene
         paint.stickerContainer = Host.Obj("Stickers", paint.transform).transform;
     }
 
-    static RectTransform Rect(string name, Transform parent, float x, float y, bool active = true)
-    {
-        var rect = (RectTransform)Host.Obj(name, parent, active).transform;
-        rect.anchoredPosition = new Vector2(x, y);
-        return rect;
-    }
 
     static BoxCollider2D Box(string name, Transform parent, float x, float y, float size)
     {

@@ -50,13 +50,13 @@ public static class Level3Scene
         // The UI.
         var ui = page.uiController = Host.Root("Canvas").AddComponent<CleanUIController>();
         ui.transform.localScale = Vector3.one * 0.01f;
-        ui.btnHome = Rect("BtnHome", ui.transform, -400, 450);
-        ui.btnStore = Rect("BtnStore", ui.transform, 300, 450);
-        ui.btnMoregame = Rect("BtnMoregame", ui.transform, 400, 450);
-        ui.handTip = Rect("HandTip", ui.transform, 0, 0, false);
+        ui.btnHome = Host.Rect("BtnHome", ui.transform, -400, 450);
+        ui.btnStore = Host.Rect("BtnStore", ui.transform, 300, 450);
+        ui.btnMoregame = Host.Rect("BtnMoregame", ui.transform, 400, 450);
+        ui.handTip = Host.Rect("HandTip", ui.transform, 0, 0, false);
         Host.Add<Image>("Hand", ui.handTip);
-        var bar = ui.firstBar = Rect("FirstBar", ui.transform, -90, 0);
-        Rect("Bg", bar, 0, 0);
+        var bar = ui.firstBar = Host.Rect("FirstBar", ui.transform, -90, 0);
+        Host.Rect("Bg", bar, 0, 0);
         var cleaner = Tool("Cleaner", bar, 250, true, view.OnTool1Hover, spot);
         Host.Add<ParticleSystem>("Spray", cleaner.transform);
         cleaner.onTouchBegin.AddListener(view.OnToolTouchBegin);
@@ -84,9 +84,9 @@ public static class Level3Scene
         }
         view.tools = System.Array.ConvertAll(new[] { cleaner, tweezer, eyeTool, bagTool, coco }, t => t.GetComponent<UIToolCompleteCheck>());
 
-        ui.secondBar = Rect("SecondBar", ui.transform, -120, 0);
-        Rect("Content", Rect("Viewport", Rect("ScrollBar", ui.secondBar, 0, 0), 0, 0), 0, 0);
-        var close = Rect("CloseBtn", ui.secondBar, 0, -350, false).gameObject;
+        ui.secondBar = Host.Rect("SecondBar", ui.transform, -120, 0);
+        Host.Rect("Content", Host.Rect("Viewport", Host.Rect("ScrollBar", ui.secondBar, 0, 0), 0, 0), 0, 0);
+        var close = Host.Rect("CloseBtn", ui.secondBar, 0, -350, false).gameObject;
         ui.SecondIcons = new[]
         {
             Choices("CleanerBar", ui.transform, close, "cleaner_", view.ChangeCleaner),
@@ -111,8 +111,8 @@ public static class Level3Scene
     {
         var popup = Host.Prefab("MakeCocoPopup").AddComponent<MakeCocoPopupController>();
         var p = popup.transform;
-        popup.handTip = Rect("HandTip", p, 0, 0, false);
-        popup.clickTip = Rect("ClickTip", p, 0, -50, false);
+        popup.handTip = Host.Rect("HandTip", p, 0, 0, false);
+        popup.clickTip = Host.Rect("ClickTip", p, 0, -50, false);
         popup.mainArmature = Arm("Cup", p, "idle", "pour");
         popup.mainArmature.transform.localPosition = new Vector3(0, -100);
         var cup = Box("CupCol", popup.mainArmature.transform, 0, 0, 200, 200);
@@ -127,12 +127,6 @@ public static class Level3Scene
         popup.doneParticle = Host.Add<ParticleSystem>("DoneParticle", p);
     }
 
-    static RectTransform Rect(string name, Transform parent, float x, float y, bool active = true)
-    {
-        var rect = (RectTransform)Host.Obj(name, parent, active).transform;
-        rect.localPosition = new Vector3(x, y);
-        return rect;
-    }
 
     static Armature Arm(string name, Transform parent, params string[] anims)
     {
@@ -153,7 +147,7 @@ public static class Level3Scene
     // An item (or a slot) at x, y whose child 0 is its art; its collider goes after it.
     static GameObject Art(string name, Transform parent, float x, float y, bool slot = false)
     {
-        var go = Rect(name, parent, x, y).gameObject;
+        var go = Host.Rect(name, parent, x, y).gameObject;
         Host.Add<SpriteRenderer>("Art", go.transform).sprite = Host.Sprite(name);
         if (slot)
             go.AddComponent<Slot>();
@@ -164,7 +158,7 @@ public static class Level3Scene
     static CollisionTriggerTool Tool(string name, Transform bar, float y, bool? touch, UnityAction<CollisionTriggerTool> hover,
         params Collider2D[] targets)
     {
-        var go = Rect(name, bar, 0, y).gameObject;
+        var go = Host.Rect(name, bar, 0, y).gameObject;
         go.AddComponent<Image>().sprite = Host.Sprite(name);
         go.AddComponent<UGUIDrag>();
         var tool = go.AddComponent<CollisionTriggerTool>();
@@ -179,7 +173,7 @@ public static class Level3Scene
     // picking one calls pick with it and shows the bar's close button.
     static RectTransform Choices(string name, Transform parent, GameObject close, string art, UnityAction<GameObject> pick)
     {
-        var bar = Rect(name, parent, 2000, 2000);
+        var bar = Host.Rect(name, parent, 2000, 2000);
         bar.sizeDelta = new Vector2(160, 600);
         var group = bar.gameObject.AddComponent<ToggleGroup>();
         for (var i = 1; i <= 3; i++)

@@ -17,12 +17,12 @@ public static class Level5Scene
         var ui = Host.Root("UI").AddComponent<MakeFlowerUIController>();
         ui.transform.position = new Vector3(-5, 0, 0);
         ui.transform.localScale = Vector3.one * 0.01f;
-        ui.btnHome = Rect("BtnHome", ui.transform, 0, 100);
-        ui.btnStore = Rect("BtnStore", ui.transform, 100, 100);
-        ui.btnMoregame = Rect("BtnMoregame", ui.transform, 200, 100);
-        ui.firstBar = Rect("FirstBar", ui.transform, -90, 0);
+        ui.btnHome = Host.Rect("BtnHome", ui.transform, 0, 100);
+        ui.btnStore = Host.Rect("BtnStore", ui.transform, 100, 100);
+        ui.btnMoregame = Host.Rect("BtnMoregame", ui.transform, 200, 100);
+        ui.firstBar = Host.Rect("FirstBar", ui.transform, -90, 0);
         Host.Obj("Bg", ui.firstBar);
-        ui.secondBar = Rect("SecondBar", ui.transform, -120, 0);
+        ui.secondBar = Host.Rect("SecondBar", ui.transform, -120, 0);
         Host.Obj("Content", Host.Obj("Viewport", Host.Obj("ScrollBar", ui.secondBar).transform).transform);
         ui.toyIcons = Buttons("ToyIcons", ui.transform, "Toy", 4);
         var bottom = Host.Add<StoryBottomText>("BottomText", ui.transform);
@@ -62,7 +62,7 @@ public static class Level5Scene
         view.tools = new UIToolCompleteCheck[5];
         for (var i = 0; i < 5; i++)
         {
-            var tool = Rect("Tool" + (i + 1), ui.firstBar, 0, 200 - 100 * i).gameObject;
+            var tool = Host.Rect("Tool" + (i + 1), ui.firstBar, 0, 200 - 100 * i).gameObject;
             tool.AddComponent<Image>();
             view.tools[i] = tool.AddComponent<UIToolCompleteCheck>();
             view.tools[i].touchEnable = i == 0;
@@ -92,7 +92,7 @@ public static class Level5Scene
         var add = Host.Prefab("AddFlowerPopup").AddComponent<AddFlowerPopupController>();
         add.container = Host.Obj("Content", add.transform).transform;
         add.stickerContainer = Board(add.container);
-        add.secondContent = Rect("SecondContent", add.container, 0, -300);
+        add.secondContent = Host.Rect("SecondContent", add.container, 0, -300);
         add.bigFlowerIcons = Buttons("BigFlowers", add.container, "Big", 3);
         add.middleFlowerIcons = Buttons("MiddleFlowers", add.container, "Middle", 3);
         add.smallFlowerIcons = Buttons("SmallFlowers", add.container, "Small", 3);
@@ -100,7 +100,7 @@ public static class Level5Scene
         var bugs = Host.Prefab("FindBugPopup").AddComponent<FindBugPopupController>();
         bugs.container = Host.Obj("Content", bugs.transform).transform;
         bugs.doneParticle = Host.Add<ParticleSystem>("DoneParticle", bugs.container);
-        bugs.bugsParent = Rect("Bugs", bugs.container, 0, 0);
+        bugs.bugsParent = Host.Rect("Bugs", bugs.container, 0, 0);
         for (var i = 0; i < 3; i++)
         {
             var bug = At(Host.Obj("Bug" + (i + 1), bugs.bugsParent), i - 1, 0);
@@ -119,12 +119,6 @@ public static class Level5Scene
         Buttons("Bows", bow.container, "Bow", 3);
     }
 
-    static RectTransform Rect(string name, Transform parent, float x, float y)
-    {
-        var rect = (RectTransform)Host.Obj(name, parent).transform;
-        rect.anchoredPosition = new Vector2(x, y);
-        return rect;
-    }
 
     static Transform At(GameObject go, float x, float y)
     {
@@ -135,11 +129,11 @@ public static class Level5Scene
     // A bar of n buttons named prefix1..n, each with a child "Icon" showing the sprite its click hands on.
     static RectTransform Buttons(string name, Transform parent, string prefix, int n)
     {
-        var bar = Rect(name, parent, 0, 0);
+        var bar = Host.Rect(name, parent, 0, 0);
         bar.sizeDelta = new Vector2(100, 100 * n);
         for (var i = 1; i <= n; i++)
         {
-            Host.Add<Image>("Icon", Rect(prefix + i, bar, 0, 100 * (1 - i))).sprite = Host.Sprite(prefix + i);
+            Host.Add<Image>("Icon", Host.Rect(prefix + i, bar, 0, 100 * (1 - i))).sprite = Host.Sprite(prefix + i);
         }
         return bar;
     }
