@@ -107,9 +107,9 @@ public static class Host
         return sprite;
     }
 
-    /// <summary>A player's drag of a tool from where it is to a world point, one drag step a frame. As in Unity,
+    /// <summary>A player's drag of a tool from where it is to a world point, one drag step a frame (30 by default: half a second, a finger's pace). As in Unity,
     /// a tool that got deactivated meanwhile gets no more drag events.</summary>
-    public static void Drag(Component tool, Vector3 to, int steps = 10)
+    public static void Drag(Component tool, Vector3 to, int steps = 30)
     {
         var from = tool.transform.position;
         var data = new PointerEventData(null) { position = from };

@@ -47,6 +47,13 @@ public class BasePopUp : MonoBehaviour
         }
     }
 
+    // Whether an open popup lies over t: the top one, unless t is part of it.
+    public static bool IsCovered(Transform t)
+    {
+        _openPopups.RemoveAll(p => !p);
+        return _openPopups.Count > 0 && !t.IsChildOf(_openPopups[_openPopups.Count - 1].transform);
+    }
+
     protected virtual IEnumerator Start()
     {
         while (checkViewLoaded && !checkViewLoaded.IsLoaded)

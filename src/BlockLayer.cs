@@ -8,6 +8,11 @@ public class BlockLayer : MonoBehaviour
 {
     static BlockLayer _instance;
 
+    public static bool IsShown
+    {
+        get { return _instance; }
+    }
+
     public static void Show(string name = "BlockLayer")
     {
         if (_instance)

@@ -48,9 +48,10 @@ public class CollisionTriggerTool : MonoBehaviour
         };
     }
 
+    // No hover while input is blocked or a popup lies over the tool: one drop, one popup or bar.
     void CheckHover()
     {
-        if (!enabled)
+        if (!enabled || BlockLayer.IsShown || BasePopUp.IsCovered(transform))
             return;
         foreach (var col in Physics2D.OverlapPointAll(drager.triggerPos.position))
         {

@@ -110,6 +110,7 @@ public class Level5Tests : GameTest
         Assert.Same(canvas, View.flowerPainter.canvasMat.mainTexture);
         Assert.Equal("Pattern2", View.flowerPattern.sprite.name);
         Assert.Equal(2, View.flowerStickerContainer.GetChild(0).childCount);
+        Assert.Equal(1, Count("popup open: FlowerPaintPopup"));
 
         PickToys();
         var toys = View.toysParent.GetComponentsInChildren<SpriteRenderer>().Select(s => s.sprite.name).ToArray();
@@ -117,10 +118,12 @@ public class Level5Tests : GameTest
         Assert.Equal(toys, View.handtoysParent.GetComponentsInChildren<SpriteRenderer>().Select(s => s.sprite.name));
         Assert.False(MakeFlowerPageManager.Instance.uiController.secondBar.gameObject.activeSelf);
         Assert.True(View.tools[1].Complete);
+        Assert.Equal(1, Count("sound: Vo/74"));
 
         AddFlowers(Open<AddFlowerPopupController>(2, "AddFlowerPopup"));
         Assert.Equal(new[] { "Big1", "Small3" }, View.flowerContainer.GetChild(0).Cast<Transform>().Select(t => t.name));
         Assert.Equal(2, View.handItemParent.GetChild(0).childCount);
+        Assert.Equal(1, Count("popup open: AddFlowerPopup"));
 
         KillBugs(Open<FindBugPopupController>(3, "FindBugPopup", 3.5f));
         Assert.True(Logged("sound: Sounds/LV1/detected"));
@@ -133,6 +136,7 @@ public class Level5Tests : GameTest
         Run(4);
         Assert.True(View.bowknot.gameObject.activeSelf);
         Assert.Equal("Bow2", View.handBowknot.sprite.name);
+        Assert.Equal(1, Count("popup open: ChooseBowknotPopup"));
         Assert.All(View.tools, t => Assert.True(t.Complete));
 
         Run(8);

@@ -63,6 +63,7 @@ namespace UnityEngine
         }
 
         public int childCount => children.Count;
+        public bool IsChildOf(Transform parent) => this == parent || (_parent != null && _parent.IsChildOf(parent));
         public Transform GetChild(int index) => children[index];
 
         public void SetAsLastSibling()
