@@ -100,6 +100,16 @@ public static class Host
 
     public static T Add<T>(Component to) where T : Component => to.gameObject.AddComponent<T>();
 
+    /// <summary>The board a paint popup's stickers sit on: a UI-layer collider (a sticker dropped off it goes)
+    /// holding the sticker container.</summary>
+    public static Transform Board(Transform parent)
+    {
+        var board = Obj("Board", parent);
+        board.layer = LayerMask.NameToLayer("UI");
+        board.AddComponent<BoxCollider2D>().size = new Vector2(4, 4);
+        return Obj("Stickers", board.transform).transform;
+    }
+
     public static Sprite Sprite(string name)
     {
         var sprite = UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.one * 0.5f);

@@ -21,5 +21,15 @@ public abstract class GameTest
 
     protected static void Run(float seconds) => FrameDriver.Run(seconds);
 
+    /// <summary>Drags a paint popup's first sticker a little on its board and its second off it, then waits for
+    /// the one dropped off to shrink away.</summary>
+    protected static void MoveStickers(Transform stickers)
+    {
+        var board = stickers.position;
+        Host.Drag(stickers.GetChild(0), board + new Vector3(1, -1, 0));
+        Host.Drag(stickers.GetChild(1), board + new Vector3(6, 0, 0));
+        Run(1.2f);
+    }
+
     protected static bool Logged(string line) => Debug.Logged.Contains(line);
 }

@@ -79,14 +79,16 @@ public class Level1Tests : GameTest
         var canvas = popup.bandagePaint.canvasMat.mainTexture;
         popup.ChangePattern(Host.Sprite("stripes"));
         popup.AddSticker(Host.Sprite("star"));
+        popup.AddSticker(Host.Sprite("moon"));
         Run(0.5f);
+        MoveStickers(popup.stickerContainer);
         popup.Close();
         Run(1.5f);
         Assert.True(View.bandage.gameObject.activeSelf);
         Assert.True(Body("slots/MlegL/LegBandage").gameObject.activeSelf);
         Assert.Same(canvas, View.bandagePainter.canvasMat.mainTexture);
         Assert.Equal("stripes", View.bandagePattern.sprite.name);
-        var sticker = View.bandageContainer.GetChild(0).GetComponentInChildren<SpriteRenderer>();
+        var sticker = View.bandageContainer.GetChild(0).GetComponentsInChildren<SpriteRenderer>().Single();
         Assert.Equal("star", sticker.sprite.name);
         Assert.Null(sticker.GetComponent<SpriteDrag>());
         Assert.True(Tool(2).Complete);

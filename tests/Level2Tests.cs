@@ -106,13 +106,15 @@ public class Level2Tests : GameTest
             var canvas = paint.bandagePaint.canvasMat.mainTexture;
             paint.ChangePattern(Host.Sprite("bike_pattern_2"));
             paint.AddSticker(Host.Sprite("star"));
+            paint.AddSticker(Host.Sprite("moon"));
             Run(0.5f);
+            MoveStickers(paint.stickerContainer);
             paint.Close();
             Run(2.5f);
             Assert.True(View.bike.gameObject.activeSelf);
             Assert.Same(canvas, View.bikePainter.canvasMat.mainTexture);
             Assert.Equal("bike_pattern_2", View.bikePattern.sprite.name);
-            Assert.Equal("star", View.stickerContainer.GetComponentInChildren<SpriteRenderer>().sprite.name);
+            Assert.Equal("star", View.stickerContainer.GetComponentsInChildren<SpriteRenderer>().Single().sprite.name);
 
             DropPump();
             Pump(3);

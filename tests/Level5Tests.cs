@@ -50,10 +50,7 @@ public class Level5Tests : GameTest
         p.ShowSecondBar(p.smallFlowerIcons);
         p.AddSmallFlower(p.smallFlowerIcons.GetChild(2).gameObject);
         Run(0.5f);
-        var board = p.stickerContainer.position;
-        Host.Drag(p.stickerContainer.GetChild(0), board + new Vector3(1, -1, 0));
-        Host.Drag(p.stickerContainer.GetChild(1), board + new Vector3(6, 0, 0));
-        Run(1.2f);
+        MoveStickers(p.stickerContainer);
         p.Close();
         Run(2.5f);
     }

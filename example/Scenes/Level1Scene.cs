@@ -106,7 +106,7 @@ public static class Level1Scene
         popup.container = Host.Obj("Container", popup.transform).transform;
         popup.bandagePaint = Host.Add<RenderTexturePainter>("Canvas", popup.container);
         popup.pattern = Host.Add<SpriteRenderer>("Pattern", popup.container);
-        popup.stickerContainer = Host.Obj("Stickers", popup.container).transform;
+        popup.stickerContainer = Host.Board(popup.container);
     }
 
 

@@ -105,7 +105,7 @@ public static class Level2Scene
         paint.bandagePaint = Host.Add<RenderTexturePainter>("Canvas", paint.transform);
         paint.pattern = Host.Add<SpriteRenderer>("Pattern", paint.transform);
         paint.pattern.sprite = Host.Sprite("bike_pattern_1");
-        paint.stickerContainer = Host.Obj("Stickers", paint.transform).transform;
+        paint.stickerContainer = Host.Board(paint.transform);
     }
 
 

@@ -85,13 +85,13 @@ public static class Level5Scene
         paint.container = Host.Obj("Content", paint.transform).transform;
         paint.canvasPaint = Host.Add<RenderTexturePainter>("Canvas", paint.container);
         paint.pattern = Host.Add<SpriteRenderer>("Pattern", paint.container);
-        paint.stickerContainer = Board(paint.container);
+        paint.stickerContainer = Host.Board(paint.container);
         Buttons("Patterns", paint.container, "Pattern", 3);
         Buttons("Stickers", paint.container, "Sticker", 3);
 
         var add = Host.Prefab("AddFlowerPopup").AddComponent<AddFlowerPopupController>();
         add.container = Host.Obj("Content", add.transform).transform;
-        add.stickerContainer = Board(add.container);
+        add.stickerContainer = Host.Board(add.container);
         add.secondContent = Host.Rect("SecondContent", add.container, 0, -300);
         add.bigFlowerIcons = Buttons("BigFlowers", add.container, "Big", 3);
         add.middleFlowerIcons = Buttons("MiddleFlowers", add.container, "Middle", 3);
@@ -147,15 +147,6 @@ public static class Level5Scene
             Host.Add<SpriteRenderer>(name + (i + 1), slots).transform.localPosition = new Vector3(i * 0.5f, 0, 0);
         }
         return slots;
-    }
-
-    // The board stickers sit on: a UI-layer collider (a sticker dropped off it goes) holding the sticker container.
-    static Transform Board(Transform parent)
-    {
-        var board = Host.Obj("Board", parent);
-        board.layer = LayerMask.NameToLayer("UI");
-        board.AddComponent<BoxCollider2D>().size = new Vector2(4, 4);
-        return Host.Obj("Stickers", board.transform).transform;
     }
 
     static T Story<T>(string name, Transform parent, StoryBottomText bottom, string text, string voice) where T : LevelStoryBase
