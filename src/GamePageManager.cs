@@ -58,11 +58,16 @@ public class GamePageManager : BasePageManager
         }
     }
 
-    static bool IsSceneUnlocked(string sceneName)
+    // Level N plays once the map has reached it, or the full version or all content is bought.
+    public static bool IsLevelUnlocked(int level)
     {
         var unlock = UnlockManager.instance;
-        return unlock.GetUnlockMapLevel() >= int.Parse(sceneName.Substring("Level".Length))
-            || unlock.GetUnlockFullVersion() || unlock.GetUnlockAllContent();
+        return unlock.GetUnlockMapLevel() >= level || unlock.GetUnlockFullVersion() || unlock.GetUnlockAllContent();
+    }
+
+    static bool IsSceneUnlocked(string sceneName)
+    {
+        return IsLevelUnlocked(int.Parse(sceneName.Substring("Level".Length)));
     }
 
     // A locked level shows the purchase popup; closing it starts the level if it got unlocked

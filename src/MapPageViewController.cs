@@ -3,9 +3,9 @@ using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
-/// The map of levels 1 to 6. Each level button has a child "Lock", shown while the level is beyond
-/// UnlockManager's map level; a level just reached by finishing the one before loses its lock in
-/// ShowAnim.
+/// The map of levels 1 to 6. Each level button has a child "Lock", shown while the level's scene
+/// lock would refuse it; a level just reached by finishing the one before loses its lock in
+/// ShowAnim. A tap on any level loads it, and the level's scene lock decides.
 /// </summary>
 public class MapPageViewController : MonoBehaviour
 {
@@ -14,12 +14,11 @@ public class MapPageViewController : MonoBehaviour
 
     public void Init()
     {
-        int unlocked = UnlockManager.instance.GetUnlockMapLevel();
         int newLevel = BasePageManager.sharedData.ContainsKey("UnlockedMap") ? (int)BasePageManager.sharedData["UnlockedMap"] : 0;
         for (int i = 0; i < levels.Length; i++)
         {
             // The newly unlocked level keeps its lock until ShowAnim removes it.
-            levels[i].Find("Lock").gameObject.SetActive(i + 1 > unlocked || i + 1 == newLevel);
+            levels[i].Find("Lock").gameObject.SetActive(!GamePageManager.IsLevelUnlocked(i + 1) || i + 1 == newLevel);
         }
     }
 
@@ -51,14 +50,6 @@ public class MapPageViewController : MonoBehaviour
     {
         if (_isLoading)
         {
-            return;
-        }
-        if (level > UnlockManager.instance.GetUnlockMapLevel())
-        {
-            AudioManager.Instance.PlaySoundEffect("UI/lock");
-            levels[level - 1].DOKill();
-            levels[level - 1].localScale = Vector3.one;
-            levels[level - 1].DOScale(1.1f, 0.1f).SetLoops(2, LoopType.Yoyo);
             return;
         }
         _isLoading = true;

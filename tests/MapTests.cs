@@ -129,25 +129,34 @@ public class MapTests : GameTest
         Assert.Equal(asked, Logged("popup open: RateUsPopUp"));
     }
 
-    [Theory]
-    [InlineData(0)]
-    [InlineData(1)]
-    [InlineData(4)]
-    [InlineData(5)]
-    public void MapLevel_LocksLevelsBeyondIt_AndTapOnThemLoadsNothing(int mapLevel)
+    [Fact]
+    public void LockedLevelTap_OnFreshInstall_EndsInPurchasePopup_AndClosedBackOnTheMap()
     {
-        if (mapLevel == 0) Host.Start("MapPage"); // fresh install: the map starts at level 1
-        else StartScene("MapPage", mapLevel);
-        var reached = System.Math.Max(mapLevel, 1);
+        Host.Start("MapPage"); // fresh install: the map starts at level 1
         Run(0.5f);
-        Assert.Equal(Enumerable.Range(1, 6).Select(l => l > reached), Enumerable.Range(1, 6).Select(Locked));
-        View.OnLevelClick(reached + 1);
+        Assert.True(Locked(4));
+        View.OnLevelClick(4);
+        Run(3);
+        Assert.Equal("Level4", Host.CurrentScene);
+        Assert.DoesNotContain(Debug.Logged, l => l.StartsWith("story line:"));
+        Popup<IapPopUp>("IapPopUp").OnCloseBtnClick();
         Run(0.5f);
-        Assert.True(Logged("sound: UI/lock"));
         Assert.Equal("MapPage", Host.CurrentScene);
-        View.OnLevelClick(reached);
-        Run(0.1f);
-        Assert.Equal("Level" + reached, Host.CurrentScene);
+        Assert.Equal(1, UnlockManager.instance.GetUnlockMapLevel());
+    }
+
+    [Fact]
+    public void FullVersion_MapShowsNoLocks_AndATapPlaysLevel5()
+    {
+        UnlockManager.instance.SetUnlockFullVersion(true);
+        Host.Start("MapPage");
+        Run(0.5f);
+        Assert.DoesNotContain(true, Enumerable.Range(1, 6).Select(Locked));
+        View.OnLevelClick(5);
+        Run(3);
+        Assert.Equal("Level5", Host.CurrentScene);
+        Assert.False(Logged("popup open: IapPopUp"));
+        Assert.Contains(Debug.Logged, l => l.StartsWith("story line:"));
     }
 
     [Theory]
