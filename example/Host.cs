@@ -4,7 +4,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 public static class Host
@@ -110,6 +112,17 @@ public static class Host
         return Obj("Stickers", board.transform).transform;
     }
 
+    /// <summary>A button on the object, wired as the scene file wires it: a click raises the call. A call on the
+    /// prefab's own objects points into each copy made of it.</summary>
+    public static Button Button(Component on, UnityAction call)
+    {
+        var button = on.gameObject.AddComponent<Button>();
+        button.onClick.AddListener(call);
+        return button;
+    }
+
+    public static Button Button(string name, Transform parent, UnityAction call) => Button(Obj(name, parent).transform, call);
+
     public static Sprite Sprite(string name)
     {
         var sprite = UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.one * 0.5f);
@@ -123,6 +136,8 @@ public static class Host
     {
         var from = tool.transform.position;
         var data = new PointerEventData(null) { position = from };
+        if (!Reaches(tool))
+            return;
         foreach (var h in tool.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
         for (var i = 1; i <= steps; i++)
         {
@@ -134,9 +149,25 @@ public static class Host
         if (tool.gameObject.activeInHierarchy) foreach (var h in tool.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
     }
 
+    /// <summary>As with Unity's event system: nothing is reached under the block layer (only a popup opened after it
+    /// lies above it), nor an image whose raycast is off.</summary>
+    static bool Reaches(Component target)
+    {
+        var graphic = target.GetComponent<Graphic>();
+        if (graphic && !graphic.raycastTarget)
+            return false;
+        var block = (GameObject.Find("BlockLayer") ?? GameObject.Find("BlockLayer2"))?.transform;
+        for (var t = target.transform; block && t; t = t.parent)
+            if (t.parent == block.parent)
+                return t.GetSiblingIndex() > block.GetSiblingIndex();
+        return !block;
+    }
+
     /// <summary>A player's tap on an object: pointer down, up and click.</summary>
     public static void Tap(Component target)
     {
+        if (!Reaches(target))
+            return;
         var data = new PointerEventData(null) { position = target.transform.position };
         Input.mousePosition = data.position;
         foreach (var h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);

@@ -31,5 +31,8 @@ public abstract class GameTest
         Run(1.2f);
     }
 
+    /// <summary>A player's tap on the button at that path under the object.</summary>
+    protected static void Press(Component on, string button) => Host.Tap(on.transform.Find(button));
+
     protected static bool Logged(string line) => Debug.Logged.Contains(line);
 }

@@ -118,7 +118,7 @@ public class Level1Tests : GameTest
         Assert.Equal(2, BasePageManager.sharedData["UnlockedMap"]);
         Assert.Equal(1, UnlockManager.instance.GetLvCompleteCount());
         Assert.True(Logged("popup open: PresentPopup"));
-        GameObject.Find("PresentPopup").GetComponent<PresentPopupController>().OnCloseBtnClick();
+        Press(GameObject.Find("PresentPopup").transform, "CloseBtn");
         Run(1);
         Assert.Equal("MapPage", Host.CurrentScene);
     }

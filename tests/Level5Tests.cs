@@ -185,7 +185,7 @@ public class Level5Tests : GameTest
         Run(1);
         var confirm = Popup<ConfirmPopUpController>("ConfirmPopUp");
         Assert.Equal("Delete it?", confirm.txtInfo.text);
-        if (yes) confirm.OnYesClick(); else confirm.OnNoClick();
+        Press(confirm, yes ? "YesBtn" : "NoBtn");
         Run(1);
         Assert.Equal(yes ? 0 : 2, p.stickerContainer.childCount);
         Assert.True(p);

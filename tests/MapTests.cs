@@ -35,7 +35,7 @@ public class MapTests : GameTest
         Run(1.5f);
         Assert.False(Logged("sound: UI/unlock"));
         Assert.False(Locked(3));
-        View.OnLevelClick(3);
+        Host.Tap(View.levels[2]);
         Run(0.1f);
         Assert.Equal("Level3", Host.CurrentScene);
     }
@@ -47,7 +47,7 @@ public class MapTests : GameTest
         StartScene("MapPage", 4);
         Run(0.5f);
         Assert.True(Logged("popup open: RateUsPopUp"));
-        Popup<RateUsPopUp>("RateUsPopUp").OnRateClick();
+        Press(Popup<RateUsPopUp>("RateUsPopUp"), "RateBtn");
         Run(0.5f);
         Assert.True(Logged("popup closed: RateUsPopUp"));
 
@@ -70,7 +70,7 @@ public class MapTests : GameTest
         var popup = Popup<IapPopUp>("IapPopUp");
         Assert.Equal(IapPopUp.IapShopType.Full_Level, popup.shopType);
         Assert.DoesNotContain(Debug.Logged, l => l.StartsWith("story line:"));
-        popup.OnCloseBtnClick();
+        Press(popup, "CloseBtn");
         Run(0.5f);
         Assert.Equal("MapPage", Host.CurrentScene);
 
@@ -135,11 +135,11 @@ public class MapTests : GameTest
         Host.Start("MapPage"); // fresh install: the map starts at level 1
         Run(0.5f);
         Assert.True(Locked(4));
-        View.OnLevelClick(4);
+        Host.Tap(View.levels[3]);
         Run(3);
         Assert.Equal("Level4", Host.CurrentScene);
         Assert.DoesNotContain(Debug.Logged, l => l.StartsWith("story line:"));
-        Popup<IapPopUp>("IapPopUp").OnCloseBtnClick();
+        Press(Popup<IapPopUp>("IapPopUp"), "CloseBtn");
         Run(0.5f);
         Assert.Equal("MapPage", Host.CurrentScene);
         Assert.Equal(1, UnlockManager.instance.GetUnlockMapLevel());
@@ -152,7 +152,7 @@ public class MapTests : GameTest
         Host.Start("MapPage");
         Run(0.5f);
         Assert.DoesNotContain(true, Enumerable.Range(1, 6).Select(Locked));
-        View.OnLevelClick(5);
+        Host.Tap(View.levels[4]);
         Run(3);
         Assert.Equal("Level5", Host.CurrentScene);
         Assert.False(Logged("popup open: IapPopUp"));
@@ -178,7 +178,7 @@ public class MapTests : GameTest
         if (boughtBefore) return;
         Run(0.5f);
         Buy();
-        Popup<IapPopUp>("IapPopUp").OnCloseBtnClick();
+        Press(Popup<IapPopUp>("IapPopUp"), "CloseBtn");
         Run(0.5f);
         Assert.True(started);
     }

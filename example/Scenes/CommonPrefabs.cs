@@ -12,18 +12,25 @@ public static class CommonPrefabs
         {
             present.presents[i] = Host.Obj("Present" + (i + 1), present.transform, false);
         }
-        Host.Prefab("RateUsPopUp").AddComponent<RateUsPopUp>();
+        Host.Button("CloseBtn", present.transform, present.OnCloseBtnClick);
+        var rate = Host.Prefab("RateUsPopUp").AddComponent<RateUsPopUp>();
+        Host.Button("RateBtn", rate.transform, rate.OnRateClick);
+        Host.Button("CloseBtn", rate.transform, rate.OnCloseBtnClick);
         var iap = Host.Prefab("IapPopUp").AddComponent<IapPopUp>();
         iap.container = Host.Obj("Container", iap.transform).transform;
         Host.Add<ToolIconButton>("ToolIcon", iap.container).lockObj = Host.Obj("Lock", iap.container.GetChild(0));
+        Host.Button("CloseBtn", iap.transform, iap.OnCloseBtnClick);
         var confirm = Host.Prefab("ConfirmPopUp").AddComponent<ConfirmPopUpController>();
         confirm.txtInfo = Host.Add<Text>("Info", confirm.transform);
+        Host.Button("YesBtn", confirm.transform, confirm.OnYesClick);
+        Host.Button("NoBtn", confirm.transform, confirm.OnNoClick);
         var checkList = Host.Prefab("MakeupChecklistPopup").AddComponent<CheckListPopup>();
         checkList.ticks = new GameObject[5];
         for (var i = 0; i < checkList.ticks.Length; i++)
         {
             checkList.ticks[i] = Host.Obj("Tick" + (i + 1), checkList.transform, false);
         }
+        Host.Button("CloseBtn", checkList.transform, checkList.OnCloseBtnClick);
         Host.Prefab("StarAnimImage").AddComponent<Image>();
         Host.Prefab("MagicParticle").AddComponent<ParticleSystem>();
     }

@@ -11,10 +11,11 @@ public static class MapScene
         view.levels = new Transform[6];
         for (var i = 0; i < view.levels.Length; i++)
         {
-            // Level button N is wired to OnLevelClick(N).
             var level = view.levels[i] = Host.Obj("Level" + (i + 1), view.transform).transform;
             level.localPosition = new Vector3(-5 + 2 * i, i % 2, 0);
             Host.Obj("Lock", level);
+            var n = i + 1;
+            Host.Button(level, () => view.OnLevelClick(n));
         }
         var ui = page.uiController = Host.Add<MapUIController>("MapUI", page.transform);
         ui.topButtons = new[] { TopButton("SettingBtn", ui.transform, -4), TopButton("ShopBtn", ui.transform, 4) };

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -55,7 +56,7 @@ namespace UnityEngine
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var copy = CopyTree(src, map);
             copy.name = src.name + "(Clone)";
-            foreach (var pair in map)
+            foreach (var pair in new List<KeyValuePair<object, object>>(map))
                 if (pair.Key is Component c)
                     CopyFields(c, (Component)pair.Value, map);
             if (parent != null)
@@ -140,8 +141,10 @@ namespace UnityEngine
                 case Delegate d:
                     Delegate r = null;
                     foreach (var x in d.GetInvocationList())
-                        r = Delegate.Combine(r, x.Target != null && map.TryGetValue(x.Target, out var target)
-                            ? Delegate.CreateDelegate(x.GetType(), target, x.Method) : x);
+                    {
+                        var target = Remap(x.Target, map);
+                        r = Delegate.Combine(r, ReferenceEquals(target, x.Target) ? x : Delegate.CreateDelegate(x.GetType(), target, x.Method));
+                    }
                     return r;
                 case Events.UnityEventBase e:
                     var ev = (Events.UnityEventBase)Activator.CreateInstance(e.GetType());
@@ -159,8 +162,21 @@ namespace UnityEngine
                         list.Add(Remap(x, map));
                     return list;
                 default:
-                    return v;
+                    return map.TryGetValue(v, out var mapped) ? mapped : RemapClosure(v, map);
             }
+        }
+
+        // A lambda's captured variables (a compiler-made class) are copied, pointing into the copy too.
+        static object RemapClosure(object v, Dictionary<object, object> map)
+        {
+            var type = v.GetType();
+            if (!type.IsDefined(typeof(CompilerGeneratedAttribute), false))
+                return v;
+            var copy = RuntimeHelpers.GetUninitializedObject(type);
+            map[v] = copy;
+            foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                f.SetValue(copy, Remap(f.GetValue(v), map));
+            return copy;
         }
     }
 }

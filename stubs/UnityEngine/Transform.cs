@@ -65,6 +65,7 @@ namespace UnityEngine
         public int childCount => children.Count;
         public bool IsChildOf(Transform parent) => this == parent || (_parent != null && _parent.IsChildOf(parent));
         public Transform GetChild(int index) => children[index];
+        public int GetSiblingIndex() => _parent is null ? 0 : _parent.children.IndexOf(this);
 
         public void SetAsLastSibling()
         {

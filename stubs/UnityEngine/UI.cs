@@ -2,6 +2,7 @@
 // and draw nothing; toggles follow their group's rules.
 using System.Collections.Generic;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -34,7 +35,16 @@ namespace UnityEngine.UI
         public int fontSize { get; set; } = 14;
     }
 
-    public class Toggle : MonoBehaviour
+    // A click raises onClick.
+    public class Button : MonoBehaviour, IPointerClickHandler
+    {
+        public UnityEvent onClick = new UnityEvent();
+
+        public void OnPointerClick(PointerEventData eventData) => onClick.Invoke();
+    }
+
+    // A click turns it on or off.
+    public class Toggle : MonoBehaviour, IPointerClickHandler
     {
         public class ToggleEvent : UnityEvent<bool>
         {
@@ -76,6 +86,8 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
+
+        public void OnPointerClick(PointerEventData eventData) => isOn = !isOn;
     }
 
     public class ToggleGroup : MonoBehaviour
