@@ -123,6 +123,42 @@ public static class Host
 
     public static Button Button(string name, Transform parent, UnityAction call) => Button(Obj(name, parent).transform, call);
 
+    /// <summary>A bar of n buttons named prefix1..n, each with a child "Icon" showing the sprite prefix1..n; a click on
+    /// one raises the call with it.</summary>
+    public static RectTransform Buttons(string name, Transform parent, string prefix, int n, UnityAction<GameObject> call)
+    {
+        var bar = Rect(name, parent, 0, 0);
+        bar.sizeDelta = new Vector2(100, 100 * n);
+        for (var i = 1; i <= n; i++)
+        {
+            var button = Rect(prefix + i, bar, 0, 100 * (1 - i));
+            Add<Image>("Icon", button).sprite = Sprite(prefix + i);
+            Button(button, () => call(button.gameObject));
+        }
+        return bar;
+    }
+
+    /// <summary>A paint popup's pattern and sticker buttons, each handing its icon's sprite on, and its close button.</summary>
+    public static void PaintButtons(PaintPopUp paint, Transform parent)
+    {
+        Buttons("Patterns", parent, "Pattern", 3, b => paint.ChangePattern(Icon(b)));
+        Buttons("Stickers", parent, "Sticker", 3, b => paint.AddSticker(Icon(b)));
+        Button("CloseBtn", parent, paint.Close);
+    }
+
+    static Sprite Icon(GameObject button) => button.transform.Find("Icon").GetComponent<Image>().sprite;
+
+    /// <summary>A story's bottom text: the head icon at (headX, 0), the text, and its next button.</summary>
+    public static StoryBottomText BottomText(Transform parent, float headX = 0)
+    {
+        var bottom = Add<StoryBottomText>("BottomText", parent);
+        bottom.headIcon = Add<Image>("HeadIcon", bottom.transform);
+        bottom.headIcon.transform.localPosition = new Vector3(headX, 0, 0);
+        bottom.text = Add<Text>("Text", bottom.transform);
+        Button("NextBtn", bottom.transform, bottom.OnNextBtnClick);
+        return bottom;
+    }
+
     public static Sprite Sprite(string name)
     {
         var sprite = UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.one * 0.5f);
@@ -149,12 +185,12 @@ public static class Host
         if (tool.gameObject.activeInHierarchy) foreach (var h in tool.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
     }
 
-    /// <summary>As with Unity's event system: nothing is reached under the block layer (only a popup opened after it
-    /// lies above it), nor an image whose raycast is off.</summary>
+    /// <summary>As with Unity's event system: nothing is reached that is hidden or under the block layer (only a popup
+    /// opened after it lies above it), nor an image whose raycast is off.</summary>
     static bool Reaches(Component target)
     {
         var graphic = target.GetComponent<Graphic>();
-        if (graphic && !graphic.raycastTarget)
+        if (!target.gameObject.activeInHierarchy || (graphic && !graphic.raycastTarget))
             return false;
         var block = (GameObject.Find("BlockLayer") ?? GameObject.Find("BlockLayer2"))?.transform;
         for (var t = target.transform; block && t; t = t.parent)

@@ -21,6 +21,19 @@ public abstract class GameTest
 
     protected static void Run(float seconds) => FrameDriver.Run(seconds);
 
+    /// <summary>In a paint popup: the second pattern and stickers 1 and 3, the first moved on the board and the other
+    /// off it, then a tap on close.</summary>
+    protected static void Paint(PaintPopUp popup)
+    {
+        var root = popup.container ? popup.container : popup.transform;
+        Press(root, "Patterns/Pattern2");
+        Press(root, "Stickers/Sticker1");
+        Press(root, "Stickers/Sticker3");
+        Run(0.5f);
+        MoveStickers(popup.stickerContainer);
+        Press(root, "CloseBtn");
+    }
+
     /// <summary>Drags a paint popup's first sticker a little on its board and its second off it, then waits for
     /// the one dropped off to shrink away.</summary>
     protected static void MoveStickers(Transform stickers)

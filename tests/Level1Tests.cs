@@ -67,7 +67,7 @@ public class Level1Tests : GameTest
         Pick(0, 1);
         Run(0.6f);
         Assert.Equal("IceBags_2", Tool(1).GetComponent<Image>().sprite.name);
-        UI.HideSecondBar();
+        Press(UI.secondBar, "CloseBtn");
         Run(6);
         Assert.True(Logged("music: Sounds/LV1/towel"));
         Assert.Equal(-1, Body("slots/swollen").GetComponent<Slot>().displayIndex);
@@ -77,19 +77,14 @@ public class Level1Tests : GameTest
         Run(2.5f);
         var popup = GameObject.Find("BandagePopup").GetComponent<BandagePopupController>();
         var canvas = popup.bandagePaint.canvasMat.mainTexture;
-        popup.ChangePattern(Host.Sprite("stripes"));
-        popup.AddSticker(Host.Sprite("star"));
-        popup.AddSticker(Host.Sprite("moon"));
-        Run(0.5f);
-        MoveStickers(popup.stickerContainer);
-        popup.Close();
+        Paint(popup);
         Run(1.5f);
         Assert.True(View.bandage.gameObject.activeSelf);
         Assert.True(Body("slots/MlegL/LegBandage").gameObject.activeSelf);
         Assert.Same(canvas, View.bandagePainter.canvasMat.mainTexture);
-        Assert.Equal("stripes", View.bandagePattern.sprite.name);
+        Assert.Equal("Pattern2", View.bandagePattern.sprite.name);
         var sticker = View.bandageContainer.GetChild(0).GetComponentsInChildren<SpriteRenderer>().Single();
-        Assert.Equal("star", sticker.sprite.name);
+        Assert.Equal("Sticker1", sticker.sprite.name);
         Assert.Null(sticker.GetComponent<SpriteDrag>());
         Assert.True(Tool(2).Complete);
 
@@ -104,7 +99,7 @@ public class Level1Tests : GameTest
         Pick(1, 0);
         Run(0.6f);
         Assert.Equal("Patches_1", arm.GetChild(0).GetComponent<SpriteRenderer>().sprite.name);
-        UI.HideSecondBar();
+        Press(UI.secondBar, "CloseBtn");
         Run(3);
         var syringe = Tool(4).transform.GetChild(0).GetComponent<Armature>();
         Assert.True(Logged("Animation Done"));

@@ -75,7 +75,7 @@ public class Level2Tests : GameTest
         Rub(Tool(1));
         Rub(Tool(2));
         FitGear();
-        OpenPaint().Close();
+        Press(OpenPaint(), "CloseBtn");
         Run(2.5f);
         DropPump();
         Pump(3);
@@ -104,17 +104,12 @@ public class Level2Tests : GameTest
 
             var paint = OpenPaint();
             var canvas = paint.bandagePaint.canvasMat.mainTexture;
-            paint.ChangePattern(Host.Sprite("bike_pattern_2"));
-            paint.AddSticker(Host.Sprite("star"));
-            paint.AddSticker(Host.Sprite("moon"));
-            Run(0.5f);
-            MoveStickers(paint.stickerContainer);
-            paint.Close();
+            Paint(paint);
             Run(2.5f);
             Assert.True(View.bike.gameObject.activeSelf);
             Assert.Same(canvas, View.bikePainter.canvasMat.mainTexture);
-            Assert.Equal("bike_pattern_2", View.bikePattern.sprite.name);
-            Assert.Equal("star", View.stickerContainer.GetComponentsInChildren<SpriteRenderer>().Single().sprite.name);
+            Assert.Equal("Pattern2", View.bikePattern.sprite.name);
+            Assert.Equal("Sticker1", View.stickerContainer.GetComponentsInChildren<SpriteRenderer>().Single().sprite.name);
 
             DropPump();
             Pump(3);
@@ -191,9 +186,9 @@ public class Level2Tests : GameTest
         Rub(Tool(1));
         Rub(Tool(2));
         FitGear();
-        OpenPaint().Close();
+        Press(OpenPaint(), "CloseBtn");
         Run(2.5f);
-        OpenPaint().Close();
+        Press(OpenPaint(), "CloseBtn");
         Run(12);
         Assert.False(View.tools[4].Complete);
         Assert.False(Logged("story line: Level2FinishStory line 1"));

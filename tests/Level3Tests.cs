@@ -29,7 +29,7 @@ public class Level3Tests : GameTest
     {
         UI.SecondIcons[bar].GetChild(choice).GetComponent<Toggle>().isOn = true;
         Run(0.5f);
-        UI.HideSecondBar();
+        Press(UI.secondBar, "CloseBtn");
     }
 
     static void Clean()
@@ -81,7 +81,7 @@ public class Level3Tests : GameTest
         Host.Tap(View.tools[4]);
         Run(1);
         var popup = Coco;
-        popup.AddCoco();
+        Host.Tap(popup.mainArmature);
         Run(2);
         Host.Drag(popup.sugar, Target(popup.sugar, 0));
         Run(2);
@@ -168,6 +168,20 @@ public class Level3Tests : GameTest
     }
 
     [Fact]
+    public void TheProgressButtonShowsATickForEachToolDone()
+    {
+        StartLevel();
+        Clean();
+        Press(UI, "ProgressBtn");
+        Run(1);
+        var list = GameObject.Find("MakeupChecklistPopup").GetComponent<CheckListPopup>();
+        Assert.Equal(new[] { true, false, false, false, false }, list.ticks.Select(t => t.activeSelf));
+        Press(list, "CloseBtn");
+        Run(1);
+        Assert.True(Logged("popup closed: MakeupChecklistPopup"));
+    }
+
+    [Fact]
     public void TweezerIsDoneOnlyAfterTheLastItem()
     {
         StartLevel();
@@ -216,7 +230,7 @@ public class Level3Tests : GameTest
         Assert.True(popup.ice.gameObject.activeSelf);
         Assert.Equal(0, popup.sucker.color.a);
 
-        popup.Close();
+        Press(popup, "CloseBtn");
         Run(1);
         Assert.True(Logged("popup closed: MakeCocoPopup"));
         Assert.True(View.tools[4].clickTool);

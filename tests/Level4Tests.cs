@@ -75,7 +75,7 @@ public class Level4Tests : GameTest
             Host.Drag(Tool(2), Live(Tool(2)));
             Run(1.5f);
             var popup = Popup<PopPimplePopupController>("PopPimplePopup");
-            popup.OnPopPimp(Img(popup, "Container/PimpleBtn"));
+            Press(popup, "Container/PimpleBtn");
             Run(3);
         }
         Run(2);
@@ -86,7 +86,7 @@ public class Level4Tests : GameTest
         Host.Tap(Tool(3));
         Run(2.5f);
         WashPageManager.Instance.uiController.SecondIcons[0].GetChild(blade).GetComponent<Toggle>().isOn = true;
-        WashPageManager.Instance.uiController.HideSecondBar();
+        Press(WashPageManager.Instance.uiController.secondBar, "CloseBtn");
         Run(2.5f);
         Stroke(Tool(3), 40, Targets(Ctt(Tool(3)).targets));
         Run(3);
@@ -117,13 +117,13 @@ public class Level4Tests : GameTest
     {
         var arm = popup.mainArmature;
         Run(2.2f);
-        popup.OnMilkClick(Img(arm, "slots/Milk_2/MilkClick"));
+        Press(arm, "slots/Milk_2/MilkClick");
         Run(2.7f);
         Host.Drag(popup.toolIce, Live(popup.toolIce));
         Run(2);
-        popup.OnJuicerBtnClick(Img(arm, "slots/juicer1/JuicerBtnClick"));
+        Press(arm, "slots/juicer1/JuicerBtnClick");
         Run(2.2f);
-        popup.OnJuicerCupClick(Img(arm, "slots/juicer2_1/JuicerCupClick"));
+        Press(arm, "slots/juicer2_1/JuicerCupClick");
         Run(2.2f);
     }
 
@@ -204,7 +204,7 @@ public class Level4Tests : GameTest
             PlayToJuice();
             OpenJuice();
         }
-        Popup<BasePopUp>(popup).Close();
+        Press(Popup<BasePopUp>(popup).container, "CloseBtn");
         Run(3);
         Assert.True(Logged("popup closed: " + popup));
         Assert.False(Tool(tool).Complete);
@@ -241,6 +241,10 @@ public class Level4Tests : GameTest
         }
         Run(2.2f);
         Assert.True(Img(arm, "slots/Milk_2/MilkClick").raycastTarget);
-        Assert.False(juice.fruitContainer.GetChild(0).GetComponent<Image>().raycastTarget);
+        // The fruit left is shut: dragged to the juicer, it does not go in.
+        var last = juice.fruitContainer.GetChild(0);
+        AddFruit(juice, int.Parse(last.name.Substring("Fruit".Length)) - 1);
+        Assert.Equal(c, juice.juiceColorIndex);
+        Assert.True(last);
     }
 }

@@ -8,7 +8,6 @@ public class Level5Tests : GameTest
 {
     static MakeFlowerGameViewController View => MakeFlowerPageManager.Instance.gameViewController;
     static T Popup<T>(string name) => GameObject.Find(name).GetComponent<T>();
-    static Sprite Icon(Transform button) => button.Find("Icon").GetComponent<Image>().sprite;
     static int Count(string prefix) => Debug.Logged.Count(l => l.StartsWith(prefix));
 
     // A player's drag of tool i onto its target, then the wait for what it opens.
@@ -20,38 +19,29 @@ public class Level5Tests : GameTest
         return popup == null ? default : Popup<T>(popup);
     }
 
-    static void Paint(FlowerPaintPopupController p)
-    {
-        p.ChangePattern(Icon(p.container.Find("Patterns/Pattern2")));
-        p.AddSticker(Icon(p.container.Find("Stickers/Sticker1")));
-        p.AddSticker(Icon(p.container.Find("Stickers/Sticker3")));
-        p.Close();
-        Run(2.5f);
-    }
-
     static void PickToys()
     {
         Open<object>(1, null, 2.5f);
         var ui = MakeFlowerPageManager.Instance.uiController;
         foreach (Transform toy in ui.toyIcons)
         {
-            View.ChangeToy(toy.gameObject);
+            Host.Tap(toy);
         }
-        ui.HideSecondBar();
+        Press(ui.secondBar, "CloseBtn");
         Run(2.5f);
     }
 
     // Big, middle and small flowers; the first is dragged about on the board, the second off it.
     static void AddFlowers(AddFlowerPopupController p)
     {
-        p.AddBigFlower(p.bigFlowerIcons.GetChild(0).gameObject);
-        p.ShowSecondBar(p.middleFlowerIcons);
-        p.AddMidFlower(p.middleFlowerIcons.GetChild(1).gameObject);
-        p.ShowSecondBar(p.smallFlowerIcons);
-        p.AddSmallFlower(p.smallFlowerIcons.GetChild(2).gameObject);
+        Press(p.bigFlowerIcons, "Big1");
+        Press(p.container, "MiddleTab");
+        Press(p.middleFlowerIcons, "Middle2");
+        Press(p.container, "SmallTab");
+        Press(p.smallFlowerIcons, "Small3");
         Run(0.5f);
         MoveStickers(p.stickerContainer);
-        p.Close();
+        Press(p.container, "CloseBtn");
         Run(2.5f);
     }
 
@@ -78,12 +68,18 @@ public class Level5Tests : GameTest
         Run(4);
     }
 
+    static void PaintFlower(FlowerPaintPopupController p)
+    {
+        Paint(p);
+        Run(2.5f);
+    }
+
     // The level from its start with its first `done` tools done, the way a player does them.
     static void PlayTo(int done)
     {
         StartScene("Level5", 5);
         Run(6);
-        if (done > 0) Paint(Open<FlowerPaintPopupController>(0, "FlowerPaintPopup"));
+        if (done > 0) PaintFlower(Open<FlowerPaintPopupController>(0, "FlowerPaintPopup"));
         if (done > 1) PickToys();
         if (done > 2) AddFlowers(Open<AddFlowerPopupController>(2, "AddFlowerPopup"));
         if (done > 3) KillBugs(Open<FindBugPopupController>(3, "FindBugPopup", 3.5f));
@@ -102,11 +98,11 @@ public class Level5Tests : GameTest
 
         var paint = Open<FlowerPaintPopupController>(0, "FlowerPaintPopup");
         var canvas = paint.canvasPaint.canvasMat.mainTexture;
-        Paint(paint);
+        PaintFlower(paint);
         Assert.True(View.flower.gameObject.activeSelf);
         Assert.Same(canvas, View.flowerPainter.canvasMat.mainTexture);
         Assert.Equal("Pattern2", View.flowerPattern.sprite.name);
-        Assert.Equal(2, View.flowerStickerContainer.GetChild(0).childCount);
+        Assert.Equal("Sticker1", View.flowerStickerContainer.GetChild(0).GetComponentsInChildren<SpriteRenderer>().Single().sprite.name);
         Assert.Equal(1, Count("popup open: FlowerPaintPopup"));
 
         PickToys();
@@ -128,8 +124,8 @@ public class Level5Tests : GameTest
         Assert.True(View.tools[3].Complete);
 
         var bow = Open<ChooseBowknotPopupController>(4, "ChooseBowknotPopup");
-        bow.ChangeBowknot(bow.container.Find("Bows/Bow2").gameObject);
-        bow.Close();
+        Press(bow.container, "Bows/Bow2");
+        Host.Tap(bow.closeBtn);
         Run(4);
         Assert.True(View.bowknot.gameObject.activeSelf);
         Assert.Equal("Bow2", View.handBowknot.sprite.name);
@@ -156,13 +152,13 @@ public class Level5Tests : GameTest
         {
             var p = Open<FlowerPaintPopupController>(0, "FlowerPaintPopup");
             container = p.stickerContainer;
-            add = () => p.AddSticker(Icon(p.container.Find("Stickers/Sticker1")));
+            add = () => Press(p.container, "Stickers/Sticker1");
         }
         else
         {
             var p = Open<AddFlowerPopupController>(2, "AddFlowerPopup");
             container = p.stickerContainer;
-            add = () => p.AddBigFlower(p.bigFlowerIcons.GetChild(0).gameObject);
+            add = () => Press(p.bigFlowerIcons, "Big1");
         }
         for (var i = 0; i < 30; i++) add();
         Assert.Equal(30, container.childCount);
@@ -179,9 +175,9 @@ public class Level5Tests : GameTest
     {
         PlayTo(2);
         var p = Open<AddFlowerPopupController>(2, "AddFlowerPopup");
-        p.AddBigFlower(p.bigFlowerIcons.GetChild(0).gameObject);
-        p.AddBigFlower(p.bigFlowerIcons.GetChild(1).gameObject);
-        p.ClearAll();
+        Press(p.bigFlowerIcons, "Big1");
+        Press(p.bigFlowerIcons, "Big2");
+        Press(p.container, "ClearBtn");
         Run(1);
         var confirm = Popup<ConfirmPopUpController>("ConfirmPopUp");
         Assert.Equal("Delete it?", confirm.txtInfo.text);
@@ -218,14 +214,14 @@ public class Level5Tests : GameTest
     public void TheBowPopupReportsOnlyWhenABowWasPicked()
     {
         PlayTo(4);
-        Open<ChooseBowknotPopupController>(4, "ChooseBowknotPopup").Close();
+        Host.Tap(Open<ChooseBowknotPopupController>(4, "ChooseBowknotPopup").closeBtn);
         Run(4);
         Assert.False(View.bowknot.gameObject.activeSelf);
         Assert.False(View.tools[4].Complete);
 
         var bow = Open<ChooseBowknotPopupController>(4, "ChooseBowknotPopup");
-        bow.ChangeBowknot(bow.container.Find("Bows/Bow3").gameObject);
-        bow.Close();
+        Press(bow.container, "Bows/Bow3");
+        Host.Tap(bow.closeBtn);
         Run(4);
         Assert.Equal("Bow3", View.bowknot.sprite.name);
         Assert.True(View.tools[4].Complete);

@@ -21,7 +21,7 @@ public class Level6Tests : GameTest
         for (var i = 1; i < n; i++)
         {
             ShowLine(i);
-            StoryBottomText.Instance.OnNextBtnClick();
+            Press(StoryBottomText.Instance, "NextBtn");
         }
         ShowLine(n);
     }
@@ -42,7 +42,7 @@ public class Level6Tests : GameTest
         Run(Level6Scene.LineClip + 0.6f);
         Assert.True(Story.next.gameObject.activeSelf);
 
-        Story.OnNext();
+        Host.Tap(Story.next);
         RunUntil("ads: show MEDIATION_INTERSTITIAL", 15);
         for (var i = 0; i < 6; i++) Assert.True(Logged("sound: Sounds/LV6/next" + i));
         Assert.StartsWith("More Mermaid Secrets", Story.nextText.text);
@@ -61,8 +61,8 @@ public class Level6Tests : GameTest
         PluginManager.Instance.SetAdRemovedForTest(true);
         StartScene("Level6", 6);
         ShowLine(1);
-        Story.SkipAll();
-        Story.OnNext();
+        Host.Tap(GameObject.Find("SkipBtn").transform);
+        Host.Tap(Story.next);
         Run(15);
         Assert.Empty(AdsManager.Instance.Requests);
         Assert.Equal(("xxx", false), ModuleManager.Instance.Entered.Single());
@@ -79,7 +79,7 @@ public class Level6Tests : GameTest
     {
         StartScene("Level6", 6);
         ShowLine(1);
-        if (tapNext) StoryBottomText.Instance.OnNextBtnClick();
+        if (tapNext) Press(StoryBottomText.Instance, "NextBtn");
         Run(after - 0.05f);
         Assert.False(Logged("story line: Level6 line 2"));
         Run(0.1f);
@@ -93,11 +93,11 @@ public class Level6Tests : GameTest
     {
         StartScene("Level6", 6);
         ShowLine(3);
-        Story.SkipAll();
+        Host.Tap(GameObject.Find("SkipBtn").transform);
         Assert.False(StoryBottomText.Instance.gameObject.activeSelf);
         Assert.True(Story.next.gameObject.activeSelf);
         Assert.Null(GameObject.Find("SkipBtn"));
-        StoryBottomText.Instance.OnNextBtnClick();
+        Press(StoryBottomText.Instance, "NextBtn");
         Run(30);
         Assert.False(Logged("story line: Level6 line 4"));
         Assert.Equal("Level6", Host.CurrentScene);
@@ -111,13 +111,13 @@ public class Level6Tests : GameTest
         TapTo(14);
         Run(0.1f);
         Assert.False(Story.next.gameObject.activeSelf);
-        StoryBottomText.Instance.OnNextBtnClick();
+        Press(StoryBottomText.Instance, "NextBtn");
         Run(0.1f);
         Assert.True(Story.next.gameObject.activeSelf);
         Run(5);
         Assert.Equal(0, UnlockManager.instance.GetLvCompleteCount());
-        Story.OnNext();
-        Story.OnNext();
+        Host.Tap(Story.next);
+        Host.Tap(Story.next);
         Run(15);
         Assert.Equal(1, UnlockManager.instance.GetLvCompleteCount());
         Assert.Equal("MapPage", Host.CurrentScene);

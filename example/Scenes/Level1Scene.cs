@@ -85,13 +85,11 @@ public static class Level1Scene
 
         ui.secondBar = Host.Rect("SecondBar", ui.transform, -120, 0);
         Host.Obj("Content", Host.Obj("Viewport", Host.Obj("ScrollBar", ui.secondBar).transform).transform);
+        Host.Button("CloseBtn", ui.secondBar, ui.HideSecondBar);
         ui.SecondIcons = new[] { Icons(ui.transform, "IceBags", view.ChangeIceBag), Icons(ui.transform, "Patches", view.ChangePatch) };
 
-        var bottom = Host.Add<StoryBottomText>("BottomText", canvas);
-        bottom.headIcon = Host.Add<Image>("HeadIcon", bottom.transform);
-        bottom.headIcon.transform.localPosition = new Vector3(300, 0, 0);
-        bottom.text = Host.Add<Text>("Text", bottom.transform);
-        story.bottomText = bottom;
+        story.bottomText = Host.BottomText(canvas, 300);
+        Host.Button("SkipBtn", canvas, story.SkipAll);
 
         var page = Host.Add<CurePageManager>("CurePage", Host.Root("Page").transform);
         page.uiController = ui;
@@ -107,6 +105,7 @@ public static class Level1Scene
         popup.bandagePaint = Host.Add<RenderTexturePainter>("Canvas", popup.container);
         popup.pattern = Host.Add<SpriteRenderer>("Pattern", popup.container);
         popup.stickerContainer = Host.Board(popup.container);
+        Host.PaintButtons(popup, popup.container);
     }
 
 

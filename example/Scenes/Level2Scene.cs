@@ -71,16 +71,14 @@ public static class Level2Scene
         Hover(view, 3).AddListener(view.OnTool4Hover);
         Hover(view, 4).AddListener(view.OnTool5Hover);
 
-        var bottom = Host.Add<StoryBottomText>("BottomText", canvas);
-        bottom.headIcon = Host.Add<Image>("HeadIcon", bottom.transform);
-        bottom.headIcon.transform.localPosition = new Vector3(-400, 0);
-        bottom.text = Host.Add<Text>("Text", bottom.transform);
+        var bottom = Host.BottomText(canvas, -400);
         var icons = new[] { Host.Sprite("head_mia") };
         view.story = Story<Level2Story>("Story", view, bottom, icons, "lv2_", 3);
         view.story.mainArmature = mia;
         view.finishStory = Story<Level2FinishStory>("FinishStory", view, bottom, icons, "lv2_finish_", 2);
         view.finishStory.mainArmature = mia;
         view.finishStory.enabled = false;
+        Host.Button("SkipBtn", canvas, view.story.SkipAll);
 
         CommonPrefabs.PopupLayer();
     }
@@ -106,6 +104,7 @@ public static class Level2Scene
         paint.pattern = Host.Add<SpriteRenderer>("Pattern", paint.transform);
         paint.pattern.sprite = Host.Sprite("bike_pattern_1");
         paint.stickerContainer = Host.Board(paint.transform);
+        Host.PaintButtons(paint, paint.transform);
     }
 
 

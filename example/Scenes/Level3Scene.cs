@@ -87,6 +87,9 @@ public static class Level3Scene
         ui.secondBar = Host.Rect("SecondBar", ui.transform, -120, 0);
         Host.Rect("Content", Host.Rect("Viewport", Host.Rect("ScrollBar", ui.secondBar, 0, 0), 0, 0), 0, 0);
         var close = Host.Rect("CloseBtn", ui.secondBar, 0, -350, false).gameObject;
+        Host.Button(close.transform, ui.HideSecondBar);
+        var progress = Host.Rect("ProgressBtn", ui.transform, 400, 350);
+        Host.Button(progress, () => ui.ShowProgressPopup(progress));
         ui.SecondIcons = new[]
         {
             Choices("CleanerBar", ui.transform, close, "cleaner_", view.ChangeCleaner),
@@ -94,15 +97,13 @@ public static class Level3Scene
         };
 
         // The stories and their bottom text.
-        var bottom = Host.Add<StoryBottomText>("BottomText", ui.transform);
-        bottom.headIcon = Host.Add<Image>("Head", bottom.transform);
-        bottom.headIcon.transform.localPosition = new Vector3(-300, 0);
-        bottom.text = Host.Add<Text>("Text", bottom.transform);
+        var bottom = Host.BottomText(ui.transform, -300);
         var story = view.story = Story<Level3Story>("Level3Story", view.transform, true, bottom, "", 7);
         story.mainArmature = kim;
         var finish = view.finishStory = Story<Level3FinishStory>("Level3FinishStory", view.transform, false, bottom, "finish ", 31);
         finish.mainArmature = kim;
         story.storybg = finish.storybg = Host.Add<SpriteRenderer>("StoryBg", view.transform);
+        Host.Button("SkipBtn", ui.transform, story.SkipAll);
 
         CommonPrefabs.PopupLayer().localScale = Vector3.one * 0.01f;
     }
@@ -115,6 +116,8 @@ public static class Level3Scene
         popup.clickTip = Host.Rect("ClickTip", p, 0, -50, false);
         popup.mainArmature = Arm("Cup", p, "idle", "pour");
         popup.mainArmature.transform.localPosition = new Vector3(0, -100);
+        Host.Button(popup.mainArmature, popup.AddCoco);
+        Host.Button("CloseBtn", p, popup.Close);
         var cup = Box("CupCol", popup.mainArmature.transform, 0, 0, 200, 200);
         // Sugar comes in from the right, ice from the left, both to (200, 100).
         popup.sugar = (RectTransform)Tool("Sugar", p, 100, null, popup.OnSugarHover, cup).transform;

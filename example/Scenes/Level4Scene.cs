@@ -65,6 +65,9 @@ public static class Level4Scene
 
         ui.secondBar = Rt("SecondBar", canvas, -120, 0);
         At(ui.secondBar, "ScrollBar/Viewport/Content");
+        Host.Button("CloseBtn", ui.secondBar, ui.HideSecondBar);
+        var progress = Rt("ProgressBtn", canvas, 400, 500);
+        Host.Button(progress, () => ui.ShowProgressPopup(progress));
         var knives = Rt("Knives", canvas, 0, 0);
         knives.sizeDelta = new Vector2(120, 360);
         var group = knives.gameObject.AddComponent<ToggleGroup>();
@@ -78,13 +81,12 @@ public static class Level4Scene
         }
         ui.SecondIcons = new[] { knives };
 
-        var bottom = Host.Add<StoryBottomText>("BottomText", canvas);
-        bottom.headIcon = Host.Add<Image>("Head", bottom.transform);
-        bottom.text = Host.Add<Text>("Text", bottom.transform);
+        var bottom = Host.BottomText(canvas);
         var story = view.story = Host.Add<Level4Story>("Story", v);
         story.mainArmature = face;
         story.storybg = Host.Add<SpriteRenderer>("StoryBg", story.transform);
         story.bottomText = bottom;
+        Host.Button("SkipBtn", canvas, story.SkipAll);
         story.headIcons = new[] { Host.Sprite("Head1") };
         story.lines = new List<SoundTimeLinePlayer.TimeLineData>();
         for (int i = 1; i <= 3; i++)
@@ -110,6 +112,7 @@ public static class Level4Scene
         teeth.brushTool = PopTool("Brush", c, 1068, -250, teeth.OnBrushHoverTarget, stains);
         teeth.hookTool = PopTool("Hook", c, 1068, -250, teeth.OnHookHoverTarget, tartars);
         Arm("HookArm", teeth.hookTool, true, "idle", "pull");
+        Host.Button("CloseBtn", c, teeth.Close);
 
         var pimple = Host.Prefab("PopPimplePopup").AddComponent<PopPimplePopupController>();
         c = Container(pimple, out pimple.handTip);
@@ -117,18 +120,24 @@ public static class Level4Scene
         pimple.doneParticle = Host.Add<ParticleSystem>("DoneParticle", c);
         pimple.glove = Arm("Glove", c, true, "idle");
         pimple.pimple = Arm("Pimple", c, true, "pop");
-        Host.Add<Image>("PimpleBtn", c);
+        var pimpleBtn = Host.Add<Image>("PimpleBtn", c);
+        Host.Button(pimpleBtn, () => pimple.OnPopPimp(pimpleBtn));
 
         var juice = Host.Prefab("MakeJuicePopup").AddComponent<MakeJuicePopupController>();
         c = Container(juice, out juice.handTip);
         juice.handClickTip = Rt("HandClickTip", c, 0, 0, false);
         juice.doneParticle = Host.Add<ParticleSystem>("DoneParticle", c);
         var arm = juice.mainArmature = Arm("Juicer", c, true, "idle", "fruit", "milk", "stir", "pour", "cup");
-        foreach (var path in new[] { "slots/juicer2_1/fruit", "slots/juicer1/JuicerBtnClick", "slots/juicer2_1/JuicerCupClick", "slots/Milk_2/MilkClick" })
+        var clicks = new Dictionary<string, UnityAction<Image>> { { "slots/juicer2_1/fruit", null },
+            { "slots/juicer1/JuicerBtnClick", juice.OnJuicerBtnClick }, { "slots/juicer2_1/JuicerCupClick", juice.OnJuicerCupClick },
+            { "slots/Milk_2/MilkClick", juice.OnMilkClick } };
+        foreach (var (path, call) in clicks)
         {
             var img = At(arm.transform, path).gameObject.AddComponent<Image>();
             img.raycastTarget = false;
             img.color = Color.clear;
+            if (call != null)
+                Host.Button(img, () => call(img));
         }
         foreach (var path in new[] { "slots/juicer2_2", "slots/juicer3", "slots/cup_2" })
         {
@@ -145,6 +154,7 @@ public static class Level4Scene
         }
         juice.toolIce = PopTool("Ice", c, -1068, 150, juice.OnToolIceHover, juicer);
         juice.toolIce.gameObject.SetActive(false);
+        Host.Button("CloseBtn", c, juice.Close);
     }
 
     static GameObject O(string name, Transform parent, float x = 0, float y = 0, bool active = true)

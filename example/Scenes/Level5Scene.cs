@@ -24,10 +24,10 @@ public static class Level5Scene
         Host.Obj("Bg", ui.firstBar);
         ui.secondBar = Host.Rect("SecondBar", ui.transform, -120, 0);
         Host.Obj("Content", Host.Obj("Viewport", Host.Obj("ScrollBar", ui.secondBar).transform).transform);
-        ui.toyIcons = Buttons("ToyIcons", ui.transform, "Toy", 4);
-        var bottom = Host.Add<StoryBottomText>("BottomText", ui.transform);
-        bottom.headIcon = Host.Add<Image>("HeadIcon", bottom.transform);
-        bottom.text = Host.Add<Text>("Text", bottom.transform);
+        Host.Button("CloseBtn", ui.secondBar, ui.HideSecondBar);
+        var progress = Host.Rect("ProgressBtn", ui.transform, 300, 100);
+        Host.Button(progress, () => ui.ShowProgressPopup(progress));
+        var bottom = Host.BottomText(ui.transform);
 
         var view = Host.Add<MakeFlowerGameViewController>("GameView", Host.Root("World").transform, false);
         var arm = Host.Add<Armature>("Character", view.transform);
@@ -42,6 +42,7 @@ public static class Level5Scene
         finish.mainArmature = arm;
         finish.enabled = false;
         view.finishStory = finish;
+        Host.Button("SkipBtn", ui.transform, story.SkipAll);
 
         view.flower = At(Host.Obj("Flower", view.transform, false), 2, 1);
         view.flowerPainter = Host.Add<RenderTexturePainter>("Canvas", view.flower);
@@ -54,6 +55,7 @@ public static class Level5Scene
         view.bowknot = Host.Add<SpriteRenderer>("Bowknot", view.transform, false);
         view.bowknot.transform.position = new Vector3(0, 2, 0);
         view.handBowknot = Host.Add<SpriteRenderer>("HandBowknot", arm.transform);
+        ui.toyIcons = Host.Buttons("ToyIcons", ui.transform, "Toy", 4, view.ChangeToy);
 
         // Tools 1 to 5 on the first bar, each with its target in the view: flower, toys, bunch, bugs, bow.
         var targets = new[] { new Vector2(2, 1), new Vector2(-1, -2), new Vector2(1, 0), new Vector2(1.5f, -0.5f), new Vector2(0, 2) };
@@ -86,16 +88,20 @@ public static class Level5Scene
         paint.canvasPaint = Host.Add<RenderTexturePainter>("Canvas", paint.container);
         paint.pattern = Host.Add<SpriteRenderer>("Pattern", paint.container);
         paint.stickerContainer = Host.Board(paint.container);
-        Buttons("Patterns", paint.container, "Pattern", 3);
-        Buttons("Stickers", paint.container, "Sticker", 3);
+        Host.PaintButtons(paint, paint.container);
 
         var add = Host.Prefab("AddFlowerPopup").AddComponent<AddFlowerPopupController>();
         add.container = Host.Obj("Content", add.transform).transform;
         add.stickerContainer = Host.Board(add.container);
         add.secondContent = Host.Rect("SecondContent", add.container, 0, -300);
-        add.bigFlowerIcons = Buttons("BigFlowers", add.container, "Big", 3);
-        add.middleFlowerIcons = Buttons("MiddleFlowers", add.container, "Middle", 3);
-        add.smallFlowerIcons = Buttons("SmallFlowers", add.container, "Small", 3);
+        add.bigFlowerIcons = Host.Buttons("BigFlowers", add.container, "Big", 3, add.AddBigFlower);
+        add.middleFlowerIcons = Host.Buttons("MiddleFlowers", add.container, "Middle", 3, add.AddMidFlower);
+        add.smallFlowerIcons = Host.Buttons("SmallFlowers", add.container, "Small", 3, add.AddSmallFlower);
+        Host.Button("BigTab", add.container, () => add.ShowSecondBar(add.bigFlowerIcons));
+        Host.Button("MiddleTab", add.container, () => add.ShowSecondBar(add.middleFlowerIcons));
+        Host.Button("SmallTab", add.container, () => add.ShowSecondBar(add.smallFlowerIcons));
+        Host.Button("ClearBtn", add.container, add.ClearAll);
+        Host.Button("CloseBtn", add.container, add.Close);
 
         var bugs = Host.Prefab("FindBugPopup").AddComponent<FindBugPopupController>();
         bugs.container = Host.Obj("Content", bugs.transform).transform;
@@ -116,7 +122,8 @@ public static class Level5Scene
         bow.closeBtn = Host.Add<DisplaySpriteFrames>("CloseBtn", bow.container);
         bow.closeBtn.gameObject.AddComponent<Image>();
         bow.closeBtn.displaySpriteList = new[] { Host.Sprite("btn_close"), Host.Sprite("btn_ok") };
-        Buttons("Bows", bow.container, "Bow", 3);
+        Host.Button(bow.closeBtn, bow.Close);
+        Host.Buttons("Bows", bow.container, "Bow", 3, bow.ChangeBowknot);
     }
 
 
@@ -124,18 +131,6 @@ public static class Level5Scene
     {
         go.transform.position = new Vector3(x, y, 0);
         return go.transform;
-    }
-
-    // A bar of n buttons named prefix1..n, each with a child "Icon" showing the sprite its click hands on.
-    static RectTransform Buttons(string name, Transform parent, string prefix, int n)
-    {
-        var bar = Host.Rect(name, parent, 0, 0);
-        bar.sizeDelta = new Vector2(100, 100 * n);
-        for (var i = 1; i <= n; i++)
-        {
-            Host.Add<Image>("Icon", Host.Rect(prefix + i, bar, 0, 100 * (1 - i))).sprite = Host.Sprite(prefix + i);
-        }
-        return bar;
     }
 
     // Three sprite slots in a row.

@@ -54,16 +54,14 @@ public static class Level6Scene
 
         // The "next" screen: its button calls story.OnNext; the typed texts slide in its display.
         story.next = Host.Obj("Next", canvas, false).transform;
+        Host.Button(story.next, story.OnNext);
         story.nextBG = Host.Add<Image>("NextBG", story.next, false);
         story.nextDisplay = (RectTransform)Host.Obj("NextDisplay", story.next).transform;
         story.nextText = Host.Add<Text>("NextText", story.nextDisplay);
 
         // The bottom text (its next button calls OnNextBtnClick) and the skip button (calls story.SkipAll).
-        var bottom = story.bottomText = Host.Add<StoryBottomText>("StoryBottomText", canvas);
-        bottom.headIcon = Host.Add<Image>("HeadIcon", bottom.transform);
-        bottom.headIcon.transform.localPosition = new Vector3(-300, 0, 0);
-        bottom.text = Host.Add<Text>("Text", bottom.transform);
-        Host.Obj("SkipBtn", canvas);
+        story.bottomText = Host.BottomText(canvas, -300);
+        Host.Button("SkipBtn", canvas, story.SkipAll);
 
         CommonPrefabs.PopupLayer();
     }

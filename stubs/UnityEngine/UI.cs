@@ -43,8 +43,7 @@ namespace UnityEngine.UI
         public void OnPointerClick(PointerEventData eventData) => onClick.Invoke();
     }
 
-    // A click turns it on or off.
-    public class Toggle : MonoBehaviour, IPointerClickHandler
+    public class Toggle : MonoBehaviour
     {
         public class ToggleEvent : UnityEvent<bool>
         {
@@ -86,8 +85,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-
-        public void OnPointerClick(PointerEventData eventData) => isOn = !isOn;
     }
 
     public class ToggleGroup : MonoBehaviour
