@@ -171,7 +171,7 @@ public static class Host
     public static void Drag(Component tool, Vector3 to, int steps = 30)
     {
         var from = tool.transform.position;
-        var data = new PointerEventData(null) { position = from };
+        var data = new PointerEventData() { position = from };
         if (!Reaches(tool))
             return;
         foreach (var h in tool.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
@@ -204,7 +204,7 @@ public static class Host
     {
         if (!Reaches(target))
             return;
-        var data = new PointerEventData(null) { position = target.transform.position };
+        var data = new PointerEventData() { position = target.transform.position };
         Input.mousePosition = data.position;
         foreach (var h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);

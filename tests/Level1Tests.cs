@@ -24,7 +24,7 @@ public class Level1Tests : GameTest
     // A player's rub: the tool is taken to the point and rubbed there, one drag step a frame.
     static void Rub(Component tool, Vector3 at, int frames = 100)
     {
-        var data = new PointerEventData(null) { position = tool.transform.position };
+        var data = new PointerEventData() { position = tool.transform.position };
         foreach (var h in tool.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
         for (var i = 0; i < frames; i++)
         {

@@ -21,7 +21,7 @@ public class Level2Tests : GameTest
     // A player's finger holding the tool on each patch for a while, one drag step a frame.
     static void Rub(CollisionTriggerTool tool, int steps = 110)
     {
-        var data = new PointerEventData(null) { position = tool.transform.position };
+        var data = new PointerEventData() { position = tool.transform.position };
         tool.drager.OnBeginDrag(data);
         foreach (var patch in tool.targets)
         {

@@ -18,7 +18,7 @@ public class Level4Tests : GameTest
     // A player's rub: the tool held over each point for some frames, then let go.
     static void Stroke(Component tool, int frames, params Vector3[] points)
     {
-        var data = new PointerEventData(null) { position = tool.transform.position };
+        var data = new PointerEventData() { position = tool.transform.position };
         foreach (var h in tool.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
         foreach (var point in points)
         {

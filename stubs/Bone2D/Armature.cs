@@ -8,7 +8,7 @@ namespace Bone2D
     public class Armature : MonoBehaviour
     {
         // Stand-in only: every clip runs this many seconds at animator speed 1.
-        public static float ClipLength = 1f;
+        const float ClipLength = 1f;
 
         public Animator animator;
         public string[] anims;

@@ -12,7 +12,6 @@ namespace UnityEngine
         public static event Action<string> OnLog;
 
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Write("Warning: " + message);
         public static void LogError(object message) => Write("Error: " + message);
 
         static void Write(string line)
@@ -41,7 +40,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => ints.TryGetValue(key, out var v) ? v : defaultValue;
         public static void SetInt(string key, int value) => ints[key] = value;
         public static bool HasKey(string key) => ints.ContainsKey(key);
-        public static void DeleteKey(string key) => ints.Remove(key);
         public static void DeleteAll() => ints.Clear();
     }
 }

@@ -52,16 +52,15 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-
         public Material(Shader shader)
         {
         }
 
         public Texture mainTexture { get; set; }
 
-        public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0;
+        public void SetFloat(string name, float value)
+        {
+        }
     }
 
     public class AudioClip : Object

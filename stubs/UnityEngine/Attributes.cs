@@ -10,13 +10,6 @@ namespace UnityEngine
         }
     }
 
-    public class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header)
-        {
-        }
-    }
-
     public class RangeAttribute : Attribute
     {
         public RangeAttribute(float min, float max)

@@ -24,37 +24,31 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-    }
-
-    // Plays for the clip's length (for ever when looping); one-shots count too.
-    public class AudioSource : Behaviour
-    {
-        bool playing;
-        double playEnd, oneShotEnd;
-
-        public AudioClip clip { get; set; }
-        public bool loop { get; set; }
-        public float volume { get; set; } = 1;
-
-        public bool isPlaying => playing && clip && (loop || Time.now < playEnd) || Time.now < oneShotEnd;
-
         public void Play()
         {
-            playing = true;
-            playEnd = Time.now + (clip ? clip.length : 0);
         }
 
         public void Stop()
         {
-            playing = false;
-            oneShotEnd = 0;
+        }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public bool loop { get; set; }
+        public float volume { get; set; } = 1;
+
+        public void Play()
+        {
         }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1) =>
-            oneShotEnd = System.Math.Max(oneShotEnd, Time.now + clip.length);
+        public void Stop()
+        {
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1)
+        {
+        }
     }
 }

@@ -2,16 +2,8 @@
 // the host calls the handlers on the object under the pointer.
 namespace UnityEngine.EventSystems
 {
-    public class EventSystem : MonoBehaviour
-    {
-    }
-
     public class PointerEventData
     {
-        public PointerEventData(EventSystem eventSystem = null)
-        {
-        }
-
         public Vector2 position { get; set; }
     }
 

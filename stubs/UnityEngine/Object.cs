@@ -38,13 +38,11 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target) =>
             ((target as Component)?.gameObject ?? (GameObject)target).dontDestroy = true;
 
-        public static T Instantiate<T>(T original) where T : Object => Clone(original, null);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent);
+        public static T Instantiate<T>(T original) where T : Object => Clone(original);
 
         // Deep copy of the object's tree; references into the tree (fields, arrays, lists,
         // delegates, UnityEvent listeners) point to the copies. Lifecycle runs on the copy only.
-        static T Clone<T>(T original, Transform parent) where T : Object
+        static T Clone<T>(T original) where T : Object
         {
             var src = original as GameObject ?? (original as Component)?.gameObject;
             if (src is null)
@@ -59,11 +57,6 @@ namespace UnityEngine
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
                 if (pair.Key is Component c)
                     CopyFields(c, (Component)pair.Value, map);
-            if (parent != null)
-            {
-                copy.transform._parent = parent;
-                parent.children.Add(copy.transform);
-            }
             if (copy.activeInHierarchy)
                 FrameDriver.Activate(copy);
             return (T)map[original];
