@@ -3,6 +3,7 @@
 // fields and wiring the scene would give, then the stand-in's frame driver runs it.
 using System;
 using System.Collections.Generic;
+using Bone2D;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -37,7 +38,6 @@ public static class Host
         _prefabs.SetActive(false);
         UnityEngine.Object.DontDestroyOnLoad(_prefabs);
         CommonPrefabs.Register();
-        MapScene.RegisterPrefabs();
         Level1Scene.RegisterPrefabs();
         Level2Scene.RegisterPrefabs();
         Level3Scene.RegisterPrefabs();
@@ -101,6 +101,53 @@ public static class Host
     }
 
     public static T Add<T>(Component to) where T : Component => to.gameObject.AddComponent<T>();
+
+    /// <summary>An armature that plays the clips anims, with its animator.</summary>
+    public static Armature Arm(string name, Transform parent, params string[] anims)
+    {
+        var arm = Add<Armature>(name, parent);
+        arm.animator = Add<Animator>(arm);
+        arm.anims = anims;
+        return arm;
+    }
+
+    /// <summary>A box collider at local (x, y), size wide and height high (a square where height is 0).</summary>
+    public static BoxCollider2D Box(string name, Transform parent, float x, float y, float size = 1, float height = 0)
+    {
+        var box = Add<BoxCollider2D>(name, parent);
+        box.transform.localPosition = new Vector3(x, y, 0);
+        box.size = new Vector2(size, height > 0 ? height : size);
+        return box;
+    }
+
+    /// <summary>A dragged tool at (x, y) of its parent showing the sprite of its name: each drag step whose trigger
+    /// point is over one of the targets raises hover.</summary>
+    public static CollisionTriggerTool Tool(string name, Transform parent, float x, float y, UnityAction<CollisionTriggerTool> hover,
+        params Collider2D[] targets)
+    {
+        var rect = Rect(name, parent, x, y);
+        Add<Image>(rect).sprite = Sprite(name);
+        Add<UGUIDrag>(rect);
+        var tool = Add<CollisionTriggerTool>(rect);
+        tool.targets = targets;
+        tool.onHover.AddListener(hover);
+        return tool;
+    }
+
+    /// <summary>A story of count lines: line i says text + i in the voice voice + i, the heads taking turns.</summary>
+    public static T Story<T>(string name, Transform parent, StoryBottomText bottom, Sprite[] heads, string voice, string text, int count,
+        bool active = true) where T : LevelStoryBase
+    {
+        var story = Add<T>(name, parent, active);
+        story.bottomText = bottom;
+        story.headIcons = heads;
+        story.lines = new List<SoundTimeLinePlayer.TimeLineData>();
+        for (var i = 1; i <= count; i++)
+        {
+            story.lines.Add(new SoundTimeLinePlayer.TimeLineData { filePath = voice + i, text = text + i, timeLine = i % heads.Length + 1 });
+        }
+        return story;
+    }
 
     /// <summary>The board a paint popup's stickers sit on: a UI-layer collider (a sticker dropped off it goes)
     /// holding the sticker container.</summary>

@@ -2,7 +2,6 @@
 // and bag choices), the character with the spot, eye, lips and bag slots, the tweezer's and the
 // broom's items, the plate, both stories, and the cocoa popup prefab. World units; the canvas and
 // the popup layer are in pixels (scale 0.01).
-using System.Collections.Generic;
 using Bone2D;
 using UnityEngine;
 using UnityEngine.Events;
@@ -19,12 +18,12 @@ public static class Level3Scene
         // The game view, shown by StartMakeup.
         var view = page.gameViewController = Host.Add<CleanGameViewController>("GameView", Host.Root("Game").transform, false);
         view.container = Host.Obj("Container", view.transform).transform;
-        var kim = view.mainArmature = Arm("Kim", view.container, "lv3standby", "kim drink");
+        var kim = view.mainArmature = Host.Arm("Kim", view.container, "lv3standby", "kim drink");
         var slots = Host.Obj("slots", kim.transform).transform;
-        var spot = Box("SpotCol", Art("Spot", slots, -1, 1, true).transform, 0, 0, 1, 1);
-        var eye = Box("EyeCol", Art("EyeBag", slots, -0.5f, 2, true).transform, 0, 0, 1.5f, 1.5f);
-        var lips = Box("Lips", kim.transform, -0.5f, 1.2f, 0.5f, 0.3f);
-        var bag = Box("BagSpot", kim.transform, -1.8f, -1.6f, 0.2f, 0.2f);
+        var spot = Host.Box("SpotCol", Art("Spot", slots, -1, 1, true).transform, 0, 0, 1, 1);
+        var eye = Host.Box("EyeCol", Art("EyeBag", slots, -0.5f, 2, true).transform, 0, 0, 1.5f, 1.5f);
+        var lips = Host.Box("Lips", kim.transform, -0.5f, 1.2f, 0.5f, 0.3f);
+        var bag = Host.Box("BagSpot", kim.transform, -1.8f, -1.6f, 0.2f, 0.2f);
         for (var i = 1; i <= 2; i++)
         {
             var slot = Host.Add<Slot>(i == 1 ? "Mbag1" : "Mbag 2", slots);
@@ -34,12 +33,12 @@ public static class Level3Scene
         var dirts = new Collider2D[3];
         for (var i = 0; i < dirts.Length; i++)
         {
-            dirts[i] = Box("Col", Art("Dirt" + (i + 1), view.container, -1, -1 + i).transform, 0, 0, 0.6f, 0.6f);
+            dirts[i] = Host.Box("Col", Art("Dirt" + (i + 1), view.container, -1, -1 + i).transform, 0, 0, 0.6f, 0.6f);
         }
         var rubbish = new Collider2D[2];
         for (var i = 0; i < rubbish.Length; i++)
         {
-            rubbish[i] = Box("Col", Host.Obj("Rubbish" + (i + 1), view.container).transform, 0, 0, 0.8f, 0.5f);
+            rubbish[i] = Host.Box("Col", Host.Obj("Rubbish" + (i + 1), view.container).transform, 0, 0, 0.8f, 0.5f);
             rubbish[i].transform.parent.localPosition = new Vector3(-0.8f, i == 0 ? 0.35f : -0.35f);
         }
         var plate = view.plate = Host.Add<TweezerPlate>("Plate", view.transform, false);
@@ -57,22 +56,26 @@ public static class Level3Scene
         Host.Add<Image>("Hand", ui.handTip);
         var bar = ui.firstBar = Host.Rect("FirstBar", ui.transform, -90, 0);
         Host.Rect("Bg", bar, 0, 0);
-        var cleaner = Tool("Cleaner", bar, 250, true, view.OnTool1Hover, spot);
+        var cleaner = Host.Tool("Cleaner", bar, 0, 250, view.OnTool1Hover, spot);
         Host.Add<ParticleSystem>("Spray", cleaner.transform);
         cleaner.onTouchBegin.AddListener(view.OnToolTouchBegin);
         cleaner.onTouchEnd.AddListener(view.OnToolTouchEnd);
-        var tweezer = Tool("Tweezer", bar, 125, false, view.OnTool2Hover, dirts);
-        var tweezerArm = Arm("TweezerArm", tweezer.transform, "idle", "pick");
+        var tweezer = Host.Tool("Tweezer", bar, 0, 125, view.OnTool2Hover, dirts);
+        var tweezerArm = Host.Arm("TweezerArm", tweezer.transform, "idle", "pick");
         tweezerArm.gameObject.AddComponent<TweezerLogic>().item = Host.Add<SpriteRenderer>("Item", tweezerArm.transform, false);
-        var eyeTool = Tool("EyeTool", bar, 0, false, view.OnTool3Hover, eye);
+        var eyeTool = Host.Tool("EyeTool", bar, 0, 0, view.OnTool3Hover, eye);
         eyeTool.loopSound = "Sounds/LV3/rub";
-        var bagTool = Tool("BagTool", bar, -125, false, view.OnTool4Hover, bag);
-        var coco = Tool("CocoTool", bar, -250, false, view.OnTool5Hover, lips);
-        Arm("CocoArm", coco.transform, "idle", "drink");
-        var cocoCheck = coco.GetComponent<UIToolCompleteCheck>();
-        cocoCheck.clickTool = true;
-        cocoCheck.onClick.AddListener(view.ShowMakeCocoPopup);
-        view.besomTool = (RectTransform)Tool("Besom", bar, 0, null, view.OnBesomHover, rubbish).transform;
+        var bagTool = Host.Tool("BagTool", bar, 0, -125, view.OnTool4Hover, bag);
+        var coco = Host.Tool("CocoTool", bar, 0, -250, view.OnTool5Hover, lips);
+        Host.Arm("CocoArm", coco.transform, "idle", "drink");
+        view.tools = System.Array.ConvertAll(new[] { cleaner, tweezer, eyeTool, bagTool, coco }, t => Host.Add<UIToolCompleteCheck>(t));
+        for (var i = 1; i < view.tools.Length; i++)
+        {
+            view.tools[i].touchEnable = false;
+        }
+        view.tools[4].clickTool = true;
+        view.tools[4].onClick.AddListener(view.ShowMakeCocoPopup);
+        view.besomTool = (RectTransform)Host.Tool("Besom", bar, 0, 0, view.OnBesomHover, rubbish).transform;
         view.besomTool.gameObject.SetActive(false);
         view.besomTool.localScale = Vector3.zero;
         // Extras sold with the full level and with all content, locked until bought.
@@ -82,7 +85,6 @@ public static class Level3Scene
             extra.iapShopType = type;
             extra.lockObj = Host.Obj("Lock", extra.transform);
         }
-        view.tools = System.Array.ConvertAll(new[] { cleaner, tweezer, eyeTool, bagTool, coco }, t => t.GetComponent<UIToolCompleteCheck>());
 
         ui.secondBar = Host.Rect("SecondBar", ui.transform, -120, 0);
         Host.Rect("Content", Host.Rect("Viewport", Host.Rect("ScrollBar", ui.secondBar, 0, 0), 0, 0), 0, 0);
@@ -98,9 +100,11 @@ public static class Level3Scene
 
         // The stories and their bottom text.
         var bottom = Host.BottomText(ui.transform, -300);
-        var story = view.story = Story<Level3Story>("Level3Story", view.transform, true, bottom, "", 7);
+        var heads = new[] { Host.Sprite("Kim"), Host.Sprite("Friend") };
+        var story = view.story = Host.Story<Level3Story>("Level3Story", view.transform, bottom, heads, "Vo/lv3_", "Level3 line ", 7);
         story.mainArmature = kim;
-        var finish = view.finishStory = Story<Level3FinishStory>("Level3FinishStory", view.transform, false, bottom, "finish ", 31);
+        var finish = view.finishStory = Host.Story<Level3FinishStory>("Level3FinishStory", view.transform, bottom, heads, "Vo/lv3_finish",
+            "Level3 finish line ", 31, false);
         finish.mainArmature = kim;
         story.storybg = finish.storybg = Host.Add<SpriteRenderer>("StoryBg", view.transform);
         Host.Button("SkipBtn", ui.transform, story.SkipAll);
@@ -114,37 +118,20 @@ public static class Level3Scene
         var p = popup.transform;
         popup.handTip = Host.Rect("HandTip", p, 0, 0, false);
         popup.clickTip = Host.Rect("ClickTip", p, 0, -50, false);
-        popup.mainArmature = Arm("Cup", p, "idle", "pour");
+        popup.mainArmature = Host.Arm("Cup", p, "idle", "pour");
         popup.mainArmature.transform.localPosition = new Vector3(0, -100);
         Host.Button(popup.mainArmature, popup.AddCoco);
         Host.Button("CloseBtn", p, popup.Close);
-        var cup = Box("CupCol", popup.mainArmature.transform, 0, 0, 200, 200);
+        var cup = Host.Box("CupCol", popup.mainArmature.transform, 0, 0, 200, 200);
         // Sugar comes in from the right, ice from the left, both to (200, 100).
-        popup.sugar = (RectTransform)Tool("Sugar", p, 100, null, popup.OnSugarHover, cup).transform;
+        popup.sugar = (RectTransform)Host.Tool("Sugar", p, 0, 100, popup.OnSugarHover, cup).transform;
         popup.sugar.localPosition = new Vector3(968, 100);
-        popup.ice = (RectTransform)Tool("Ice", p, 100, null, popup.OnIceHover, cup).transform;
+        popup.ice = (RectTransform)Host.Tool("Ice", p, 0, 100, popup.OnIceHover, cup).transform;
         popup.ice.localPosition = new Vector3(-568, 100);
         popup.sucker = Host.Add<Image>("Sucker", p);
         popup.cream = Host.Add<Image>("Cream", p);
         popup.sucker.color = popup.cream.color = new Color(1, 1, 1, 0);
         popup.doneParticle = Host.Add<ParticleSystem>("DoneParticle", p);
-    }
-
-
-    static Armature Arm(string name, Transform parent, params string[] anims)
-    {
-        var arm = Host.Add<Armature>(name, parent);
-        arm.animator = Host.Add<Animator>(arm);
-        arm.anims = anims;
-        return arm;
-    }
-
-    static BoxCollider2D Box(string name, Transform parent, float x, float y, float w, float h)
-    {
-        var box = Host.Add<BoxCollider2D>(name, parent);
-        box.transform.localPosition = new Vector3(x, y);
-        box.size = new Vector2(w, h);
-        return box;
     }
 
     // An item (or a slot) at x, y whose child 0 is its art; its collider goes after it.
@@ -155,21 +142,6 @@ public static class Level3Scene
         if (slot)
             go.AddComponent<Slot>();
         return go;
-    }
-
-    // A dragged tool at local (0, y) of its bar; touch null: no UIToolCompleteCheck.
-    static CollisionTriggerTool Tool(string name, Transform bar, float y, bool? touch, UnityAction<CollisionTriggerTool> hover,
-        params Collider2D[] targets)
-    {
-        var go = Host.Rect(name, bar, 0, y).gameObject;
-        go.AddComponent<Image>().sprite = Host.Sprite(name);
-        go.AddComponent<UGUIDrag>();
-        var tool = go.AddComponent<CollisionTriggerTool>();
-        tool.targets = targets;
-        tool.onHover.AddListener(hover);
-        if (touch != null)
-            go.AddComponent<UIToolCompleteCheck>().touchEnable = touch.Value;
-        return tool;
     }
 
     // A second-bar entry: a toggle group of three choices (child 1 holds the choice's picture);
@@ -196,21 +168,5 @@ public static class Level3Scene
             });
         }
         return bar;
-    }
-
-    static T Story<T>(string name, Transform parent, bool active, StoryBottomText bottom, string kind, int count) where T : LevelStoryBase
-    {
-        var story = Host.Add<T>(name, parent, active);
-        story.bottomText = bottom;
-        story.headIcons = new[] { Host.Sprite("Kim"), Host.Sprite("Friend") };
-        story.lines = new List<SoundTimeLinePlayer.TimeLineData>();
-        for (var i = 1; i <= count; i++)
-        {
-            story.lines.Add(new SoundTimeLinePlayer.TimeLineData
-            {
-                filePath = "Vo/lv3_" + kind.Trim() + i, text = "Level3 " + kind + "line " + i, timeLine = i % 2 + 1,
-            });
-        }
-        return story;
     }
 }

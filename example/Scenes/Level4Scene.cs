@@ -16,64 +16,66 @@ public static class Level4Scene
         page.toolDoneParticle = Host.Add<ParticleSystem>("ToolDoneParticle", page.transform);
         var view = page.gameViewController = Host.Add<WashGameViewController>("GameView", page.transform, false);
         var v = view.transform;
-        var face = view.mainArmature = Arm("Face", v, true);
-        var mouth = Col("Mouth", v, 0, -1, 0.6f);
-        var drinkCup = Arm("DrinkCup", mouth.transform, false, "idle", "drink");
+        var face = view.mainArmature = Host.Arm("Face", v);
+        var mouth = Host.Box("Mouth", v, 0, -1, 0.6f);
+        var drinkCup = Host.Arm("DrinkCup", mouth.transform, "idle", "drink");
+        drinkCup.gameObject.SetActive(false);
         Disp(drinkCup.transform, "slots/cup_2", 4);
         var beards = new[] { SlotCol("Beard1", v, -0.5f, -1.7f, 0.6f), SlotCol("Beard2", v, 0.5f, -1.7f, 0.6f) };
         var pimples = new[] { SlotCol("Pimple1", v, -0.8f, 0.8f, 0.3f), SlotCol("Pimple2", v, -0.5f, 0.3f, 0.3f),
             SlotCol("Pimple3", v, 0.5f, 0.3f, 0.3f), SlotCol("Pimple4", v, 0.8f, 0.8f, 0.3f) };
         var sideburns = new[] { SlotCol("Sideburn1", v, -1.3f, 0, 0.4f), SlotCol("Sideburn2", v, 1.3f, 0, 0.4f) };
-        var foam = O("Foam", v).transform;
+        var foam = Host.Obj("Foam", v).transform;
         view.beardPrefab = Resources.Load<GameObject>("Level4/Beard");
 
         var canvas = Host.Root("UICanvas").transform;
         canvas.localPosition = new Vector3(-5, 0, 0);
         canvas.localScale = Vector3.one * 0.01f;
         var ui = page.uiController = canvas.gameObject.AddComponent<WashUIController>();
-        ui.btnHome = Rt("BtnHome", canvas, 100, 500);
-        ui.btnStore = Rt("BtnStore", canvas, 200, 500);
-        ui.btnMoregame = Rt("BtnMoregame", canvas, 300, 500);
-        ui.handTip = Rt("HandTip", canvas, 0, 0, false);
+        ui.btnHome = Host.Rect("BtnHome", canvas, 100, 500);
+        ui.btnStore = Host.Rect("BtnStore", canvas, 200, 500);
+        ui.btnMoregame = Host.Rect("BtnMoregame", canvas, 300, 500);
+        ui.handTip = Host.Rect("HandTip", canvas, 0, 0, false);
         ui.handTip.gameObject.AddComponent<Image>();
-        var bar = ui.firstBar = Rt("FirstBar", canvas, -90, 0);
-        O("Bg", bar);
-        var brush = Tool("Toothbrush", bar, 300, true);
-        Ctt(brush, view.OnTool1Hover, ui, mouth);
-        var cream = view.creamTool = Tool("Cream", bar, 180, false);
+        var bar = ui.firstBar = Host.Rect("FirstBar", canvas, -90, 0);
+        Host.Obj("Bg", bar);
+        var brush = Tool("Toothbrush", bar, 300, true, ui, view.OnTool1Hover, mouth);
+        var cream = view.creamTool = Host.Add<UIToolCompleteCheck>(Host.Rect("Cream", bar, 0, 180));
+        cream.touchEnable = false;
+        Host.Add<Image>(cream);
+        Host.Add<UGUIDrag>(cream);
         var foamTool = cream.gameObject.AddComponent<FoamTool>();
         foamTool.targets = beards;
         foamTool.foamPrefab = Resources.Load<GameObject>("Level4/Foam");
         foamTool.foamContainer = foam;
         foamTool.onFoamDone.AddListener(view.OnShaveCreamDone);
-        var razor = Tool("Razor", bar, 180, true, false);
-        Ctt(razor, view.OnTool2Hover, ui, beards).loopSound = "Sounds/LV4/shave";
+        var razor = Tool("Razor", bar, 180, true, ui, view.OnTool2Hover, beards);
+        razor.gameObject.SetActive(false);
+        razor.GetComponent<CollisionTriggerTool>().loopSound = "Sounds/LV4/shave";
         razor.gameObject.AddComponent<FoamCleanTool>().foamContainer = foam;
-        var pimpleTool = Tool("PimpleTool", bar, 60, false);
-        Ctt(pimpleTool, view.OnTool3Hover, ui, pimples);
-        var trimmer = Tool("Trimmer", bar, -60, false);
+        var pimpleTool = Tool("PimpleTool", bar, 60, false, ui, view.OnTool3Hover, pimples);
+        var trimmer = Tool("Trimmer", bar, -60, false, ui, view.OnTool4Hover, sideburns);
         trimmer.clickTool = true;
         trimmer.onClick.AddListener(view.OnKnifeClick);
         Disp(trimmer.transform, "TrimmerArm/slots/1", 3);
-        Ctt(trimmer, view.OnTool4Hover, ui, sideburns);
-        var cup = Tool("JuiceCup", bar, -180, false);
+        var cup = Tool("JuiceCup", bar, -180, false, ui, view.OnTool5Hover, mouth);
         cup.clickTool = true;
         Disp(cup.transform, "CupArm/slots/cup_2", 4);
-        var cupTool = Ctt(cup, view.OnTool5Hover, ui, mouth);
+        var cupTool = cup.GetComponent<CollisionTriggerTool>();
         cup.onClick.AddListener(() => view.ShowMakeJuicePopup(cupTool));
         view.tools = new[] { brush, razor, pimpleTool, trimmer, cup };
 
-        ui.secondBar = Rt("SecondBar", canvas, -120, 0);
+        ui.secondBar = Host.Rect("SecondBar", canvas, -120, 0);
         At(ui.secondBar, "ScrollBar/Viewport/Content");
         Host.Button("CloseBtn", ui.secondBar, ui.HideSecondBar);
-        var progress = Rt("ProgressBtn", canvas, 400, 500);
+        var progress = Host.Rect("ProgressBtn", canvas, 400, 500);
         Host.Button(progress, () => ui.ShowProgressPopup(progress));
-        var knives = Rt("Knives", canvas, 0, 0);
+        var knives = Host.Rect("Knives", canvas, 0, 0);
         knives.sizeDelta = new Vector2(120, 360);
         var group = knives.gameObject.AddComponent<ToggleGroup>();
         for (int i = 0; i < 3; i++)
         {
-            var blade = Rt("Blade" + (i + 1), knives, 0, 120 - 120 * i).gameObject;
+            var blade = Host.Rect("Blade" + (i + 1), knives, 0, 120 - 120 * i).gameObject;
             blade.AddComponent<Image>();
             var toggle = blade.AddComponent<Toggle>();
             toggle.group = group;
@@ -82,24 +84,17 @@ public static class Level4Scene
         ui.SecondIcons = new[] { knives };
 
         var bottom = Host.BottomText(canvas);
-        var story = view.story = Host.Add<Level4Story>("Story", v);
+        var story = view.story = Host.Story<Level4Story>("Story", v, bottom, new[] { Host.Sprite("Head1") }, "Vo/lv4_", "Level4 line ", 3);
         story.mainArmature = face;
         story.storybg = Host.Add<SpriteRenderer>("StoryBg", story.transform);
-        story.bottomText = bottom;
         Host.Button("SkipBtn", canvas, story.SkipAll);
-        story.headIcons = new[] { Host.Sprite("Head1") };
-        story.lines = new List<SoundTimeLinePlayer.TimeLineData>();
-        for (int i = 1; i <= 3; i++)
-        {
-            story.lines.Add(new SoundTimeLinePlayer.TimeLineData { filePath = "Vo/lv4_" + i, text = "Level4 line " + i, timeLine = 1 });
-        }
 
         CommonPrefabs.PopupLayer().localScale = Vector3.one * 0.01f;
     }
 
     public static void RegisterPrefabs()
     {
-        Arm("Clipping", Host.Prefab("Level4/Beard").transform, true, "idle", "fall");
+        Host.Arm("Clipping", Host.Prefab("Level4/Beard").transform, "idle", "fall");
         Host.Prefab("Level4/Foam").AddComponent<SpriteRenderer>();
         Host.Prefab("DropDirty").AddComponent<Image>();
 
@@ -109,25 +104,25 @@ public static class Level4Scene
         teeth.doneParticle = Host.Add<ParticleSystem>("DoneParticle", c);
         var stains = new[] { SlotCol("Stain1", c, -100, 0, 60), SlotCol("Stain2", c, 100, 0, 60) };
         var tartars = new[] { SlotCol("Tartar1", c, -100, -100, 60), SlotCol("Tartar2", c, 100, -100, 60) };
-        teeth.brushTool = PopTool("Brush", c, 1068, -250, teeth.OnBrushHoverTarget, stains);
-        teeth.hookTool = PopTool("Hook", c, 1068, -250, teeth.OnHookHoverTarget, tartars);
-        Arm("HookArm", teeth.hookTool, true, "idle", "pull");
+        teeth.brushTool = (RectTransform)Host.Tool("Brush", c, 1068, -250, teeth.OnBrushHoverTarget, stains).transform;
+        teeth.hookTool = (RectTransform)Host.Tool("Hook", c, 1068, -250, teeth.OnHookHoverTarget, tartars).transform;
+        Host.Arm("HookArm", teeth.hookTool, "idle", "pull");
         Host.Button("CloseBtn", c, teeth.Close);
 
         var pimple = Host.Prefab("PopPimplePopup").AddComponent<PopPimplePopupController>();
         c = Container(pimple, out pimple.handTip);
-        pimple.handClickTip = Rt("HandClickTip", c, 0, 0, false);
+        pimple.handClickTip = Host.Rect("HandClickTip", c, 0, 0, false);
         pimple.doneParticle = Host.Add<ParticleSystem>("DoneParticle", c);
-        pimple.glove = Arm("Glove", c, true, "idle");
-        pimple.pimple = Arm("Pimple", c, true, "pop");
+        pimple.glove = Host.Arm("Glove", c, "idle");
+        pimple.pimple = Host.Arm("Pimple", c, "pop");
         var pimpleBtn = Host.Add<Image>("PimpleBtn", c);
         Host.Button(pimpleBtn, () => pimple.OnPopPimp(pimpleBtn));
 
         var juice = Host.Prefab("MakeJuicePopup").AddComponent<MakeJuicePopupController>();
         c = Container(juice, out juice.handTip);
-        juice.handClickTip = Rt("HandClickTip", c, 0, 0, false);
+        juice.handClickTip = Host.Rect("HandClickTip", c, 0, 0, false);
         juice.doneParticle = Host.Add<ParticleSystem>("DoneParticle", c);
-        var arm = juice.mainArmature = Arm("Juicer", c, true, "idle", "fruit", "milk", "stir", "pour", "cup");
+        var arm = juice.mainArmature = Host.Arm("Juicer", c, "idle", "fruit", "milk", "stir", "pour", "cup");
         var clicks = new Dictionary<string, UnityAction<Image>> { { "slots/juicer2_1/fruit", null },
             { "slots/juicer1/JuicerBtnClick", juice.OnJuicerBtnClick }, { "slots/juicer2_1/JuicerCupClick", juice.OnJuicerCupClick },
             { "slots/Milk_2/MilkClick", juice.OnMilkClick } };
@@ -143,29 +138,19 @@ public static class Level4Scene
         {
             Disp(arm.transform, path, 4);
         }
-        var juicer = Col("JuicerCol", c, 0, 0, 100);
-        juice.fruitContainer = Rt("Fruits", c, 0, -250);
+        var juicer = Host.Box("JuicerCol", c, 0, 0, 100);
+        juice.fruitContainer = Host.Rect("Fruits", c, 0, -250);
         for (int i = 0; i < 4; i++)
         {
-            var fruit = PopTool("Fruit" + (i + 1), juice.fruitContainer, -225 + 150 * i, 0, juice.OnFruitHover, juicer);
+            var fruit = Host.Tool("Fruit" + (i + 1), juice.fruitContainer, -225 + 150 * i, 0, juice.OnFruitHover, juicer);
             fruit.gameObject.AddComponent<ColorFruit>().juiceColor = (ColorFruit.FruitJuiceColor)i;
-            O("Shadow", fruit);
-            Host.Add<ParticleSystem>("Particle", fruit, false);
+            Host.Obj("Shadow", fruit.transform);
+            Host.Add<ParticleSystem>("Particle", fruit.transform, false);
         }
-        juice.toolIce = PopTool("Ice", c, -1068, 150, juice.OnToolIceHover, juicer);
+        juice.toolIce = (RectTransform)Host.Tool("Ice", c, -1068, 150, juice.OnToolIceHover, juicer).transform;
         juice.toolIce.gameObject.SetActive(false);
         Host.Button("CloseBtn", c, juice.Close);
     }
-
-    static GameObject O(string name, Transform parent, float x = 0, float y = 0, bool active = true)
-    {
-        var go = Host.Obj(name, parent, active);
-        go.transform.localPosition = new Vector3(x, y, 0);
-        return go;
-    }
-
-    static RectTransform Rt(string name, Transform parent, float x, float y, bool active = true) =>
-        (RectTransform)O(name, parent, x, y, active).transform;
 
     // The path's objects, made where missing.
     static Transform At(Transform t, string path)
@@ -175,15 +160,6 @@ public static class Level4Scene
             t = t.Find(part) ?? Host.Obj(part, t).transform;
         }
         return t;
-    }
-
-    static Armature Arm(string name, Transform parent, bool active, params string[] anims)
-    {
-        var go = O(name, parent, 0, 0, active);
-        var arm = go.AddComponent<Armature>();
-        arm.animator = go.AddComponent<Animator>();
-        arm.anims = anims;
-        return arm;
     }
 
     // A slot with n display children (a blade, a juice colour each).
@@ -197,56 +173,30 @@ public static class Level4Scene
         t.gameObject.AddComponent<Slot>().displayIndex = 0;
     }
 
-    static BoxCollider2D Col(string name, Transform parent, float x, float y, float size)
-    {
-        var col = O(name, parent, x, y).AddComponent<BoxCollider2D>();
-        col.size = new Vector2(size, size);
-        return col;
-    }
-
     // A target: a slot holding its picture (child 0) and its collider (child 1), as the tools read them.
     static BoxCollider2D SlotCol(string name, Transform parent, float x, float y, float size)
     {
-        var slot = O(name, parent, x, y);
+        var slot = Host.Rect(name, parent, x, y).gameObject;
         slot.AddComponent<Slot>();
         Host.Add<Image>("Picture", slot.transform).sprite = Host.Sprite(name);
-        return Col("Collider", slot.transform, 0, 0, size);
+        return Host.Box("Collider", slot.transform, 0, 0, size);
     }
 
-    static UIToolCompleteCheck Tool(string name, Transform bar, float y, bool touchable, bool active = true)
+    // A first-bar tool: touching it hides the hand tip.
+    static UIToolCompleteCheck Tool(string name, Transform bar, float y, bool touchable, WashUIController ui,
+        UnityAction<CollisionTriggerTool> hover, params Collider2D[] targets)
     {
-        var go = O(name, bar, 0, y, active);
-        go.AddComponent<Image>();
-        var check = go.AddComponent<UIToolCompleteCheck>();
+        var tool = Host.Tool(name, bar, 0, y, hover, targets);
+        tool.onTouchBegin.AddListener(t => ui.HideHandTip());
+        var check = Host.Add<UIToolCompleteCheck>(tool);
         check.touchEnable = touchable;
-        go.AddComponent<UGUIDrag>();
         return check;
-    }
-
-    static CollisionTriggerTool Ctt(Component tool, UnityAction<CollisionTriggerTool> hover, WashUIController ui, params Collider2D[] targets)
-    {
-        var ctt = tool.gameObject.AddComponent<CollisionTriggerTool>();
-        ctt.targets = targets;
-        ctt.onHover.AddListener(hover);
-        ctt.onTouchBegin.AddListener(t => ui.HideHandTip());
-        return ctt;
-    }
-
-    static RectTransform PopTool(string name, Transform parent, float x, float y, UnityAction<CollisionTriggerTool> hover, params Collider2D[] targets)
-    {
-        var rt = Rt(name, parent, x, y);
-        rt.gameObject.AddComponent<Image>();
-        rt.gameObject.AddComponent<UGUIDrag>();
-        var ctt = rt.gameObject.AddComponent<CollisionTriggerTool>();
-        ctt.targets = targets;
-        ctt.onHover.AddListener(hover);
-        return rt;
     }
 
     static Transform Container(BasePopUp popup, out RectTransform handTip)
     {
-        popup.container = O("Container", popup.transform).transform;
-        handTip = Rt("HandTip", popup.container, 0, 0, false);
+        popup.container = Host.Obj("Container", popup.transform).transform;
+        handTip = Host.Rect("HandTip", popup.container, 0, 0, false);
         return popup.container;
     }
 }

@@ -1,6 +1,5 @@
 // The host's part: the Level5 scene (the flower gift) and its popups: flower paint, add flower, find bug, bow.
 using Bone2D;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -30,27 +29,25 @@ public static class Level5Scene
         var bottom = Host.BottomText(ui.transform);
 
         var view = Host.Add<MakeFlowerGameViewController>("GameView", Host.Root("World").transform, false);
-        var arm = Host.Add<Armature>("Character", view.transform);
-        arm.animator = Host.Add<Animator>(arm);
-        arm.anims = new[] { "give", "idle" };
-        view.mainArmature = arm;
+        var arm = view.mainArmature = Host.Arm("Character", view.transform, "give", "idle");
         view.levelDone = Host.Add<ParticleSystem>("LevelDone", view.transform);
-        var story = Story<Level5Story>("Story", view.transform, bottom, "Level5 line ", "Vo/lv5_");
+        var heads = new[] { Host.Sprite("head_girl") };
+        var story = Host.Story<Level5Story>("Story", view.transform, bottom, heads, "Vo/lv5_", "Level5 line ", 2);
         story.mainArmature = arm;
         view.story = story;
-        var finish = Story<Level5FinishStory>("FinishStory", view.transform, bottom, "Level5 finish line ", "Vo/lv5_f");
+        var finish = Host.Story<Level5FinishStory>("FinishStory", view.transform, bottom, heads, "Vo/lv5_f", "Level5 finish line ", 2);
         finish.mainArmature = arm;
         finish.enabled = false;
         view.finishStory = finish;
         Host.Button("SkipBtn", ui.transform, story.SkipAll);
 
-        view.flower = At(Host.Obj("Flower", view.transform, false), 2, 1);
+        view.flower = Host.Rect("Flower", view.transform, 2, 1, false);
         view.flowerPainter = Host.Add<RenderTexturePainter>("Canvas", view.flower);
         view.flowerPattern = Host.Add<SpriteRenderer>("Pattern", view.flower);
         view.flowerStickerContainer = Host.Obj("Stickers", view.flower).transform;
         view.toysParent = Slots("Toys", view.transform, -1, -2);
         view.handtoysParent = Slots("HandToys", arm.transform, 0, -1);
-        view.flowerContainer = At(Host.Obj("Bunch", view.transform), 1, 0);
+        view.flowerContainer = Host.Rect("Bunch", view.transform, 1, 0);
         view.handItemParent = Host.Obj("HandItem", arm.transform).transform;
         view.bowknot = Host.Add<SpriteRenderer>("Bowknot", view.transform, false);
         view.bowknot.transform.position = new Vector3(0, 2, 0);
@@ -64,16 +61,9 @@ public static class Level5Scene
         view.tools = new UIToolCompleteCheck[5];
         for (var i = 0; i < 5; i++)
         {
-            var tool = Host.Rect("Tool" + (i + 1), ui.firstBar, 0, 200 - 100 * i).gameObject;
-            tool.AddComponent<Image>();
-            view.tools[i] = tool.AddComponent<UIToolCompleteCheck>();
+            var target = Host.Box("Target" + (i + 1), view.transform, targets[i].x, targets[i].y, 0.5f);
+            view.tools[i] = Host.Add<UIToolCompleteCheck>(Host.Tool("Tool" + (i + 1), ui.firstBar, 0, 200 - 100 * i, hovers[i], target));
             view.tools[i].touchEnable = i == 0;
-            tool.AddComponent<UGUIDrag>();
-            var trigger = tool.AddComponent<CollisionTriggerTool>();
-            var target = At(Host.Obj("Target" + (i + 1), view.transform), targets[i].x, targets[i].y).gameObject.AddComponent<BoxCollider2D>();
-            target.size = new Vector2(0.5f, 0.5f);
-            trigger.targets = new Collider2D[] { target };
-            trigger.onHover.AddListener(hovers[i]);
         }
 
         page.uiController = ui;
@@ -109,7 +99,7 @@ public static class Level5Scene
         bugs.bugsParent = Host.Rect("Bugs", bugs.container, 0, 0);
         for (var i = 0; i < 3; i++)
         {
-            var bug = At(Host.Obj("Bug" + (i + 1), bugs.bugsParent), i - 1, 0);
+            var bug = Host.Rect("Bug" + (i + 1), bugs.bugsParent, i - 1, 0);
             bug.gameObject.AddComponent<UITouchScale>();
             bug.gameObject.AddComponent<ClickBug>();
             Host.Add<SpriteRenderer>("Body", bug).gameObject.AddComponent<Armature>();
@@ -126,34 +116,14 @@ public static class Level5Scene
         Host.Buttons("Bows", bow.container, "Bow", 3, bow.ChangeBowknot);
     }
 
-
-    static Transform At(GameObject go, float x, float y)
-    {
-        go.transform.position = new Vector3(x, y, 0);
-        return go.transform;
-    }
-
     // Three sprite slots in a row.
     static Transform Slots(string name, Transform parent, float x, float y)
     {
-        var slots = At(Host.Obj(name, parent), x, y);
+        var slots = Host.Rect(name, parent, x, y);
         for (var i = 0; i < 3; i++)
         {
             Host.Add<SpriteRenderer>(name + (i + 1), slots).transform.localPosition = new Vector3(i * 0.5f, 0, 0);
         }
         return slots;
-    }
-
-    static T Story<T>(string name, Transform parent, StoryBottomText bottom, string text, string voice) where T : LevelStoryBase
-    {
-        var story = Host.Add<T>(name, parent);
-        story.bottomText = bottom;
-        story.headIcons = new[] { Host.Sprite("head_girl") };
-        story.lines = new List<SoundTimeLinePlayer.TimeLineData>();
-        for (var i = 1; i <= 2; i++)
-        {
-            story.lines.Add(new SoundTimeLinePlayer.TimeLineData { filePath = voice + i, text = text + i, timeLine = 1 });
-        }
-        return story;
     }
 }

@@ -22,15 +22,15 @@ public static class Level6Scene
         page.toolDoneParticle = Host.Add<ParticleSystem>("ToolDoneParticle", page.transform);
 
         var ui = page.uiController = Host.Add<FinishUIController>("UIController", canvas);
-        ui.btnHome = TopButton("BtnHome", ui.transform);
-        ui.btnStore = TopButton("BtnStore", ui.transform);
-        ui.btnMoregame = TopButton("BtnMoregame", ui.transform);
+        ui.btnHome = Host.Rect("BtnHome", ui.transform, 0, 100);
+        ui.btnStore = Host.Rect("BtnStore", ui.transform, 0, 100);
+        ui.btnMoregame = Host.Rect("BtnMoregame", ui.transform, 0, 100);
         ui.handTip = (RectTransform)Host.Obj("HandTip", ui.transform, false).transform;
         Host.Add<Image>("Hand", ui.handTip);
 
         var view = page.gameViewController = Host.Add<FinishGameViewController>("GameView", canvas, false);
         view.bgm = new AudioClip("bgm_lv6", 10);
-        view.mainArmature = Arm("Main", view.transform, "idle");
+        view.mainArmature = Host.Arm("Main", view.transform, "idle");
         var story = view.story = Host.Add<Level6Story>("Story", view.transform);
         story.storybg = Host.Add<SpriteRenderer>("StoryBg", story.transform);
         story.arms = new Armature[Characters.Length];
@@ -39,7 +39,7 @@ public static class Level6Scene
             var anims = new List<string>();
             for (var i = 0; i < Speaker.Length; i++)
                 if (Speaker[i] == c) anims.Add("lv6_" + (i + 1));
-            story.arms[c] = Arm(Characters[c], story.transform, anims.ToArray());
+            story.arms[c] = Host.Arm(Characters[c], story.transform, anims.ToArray());
         }
         story.alanArmature = story.arms[0];
         story.miaArmature = story.arms[1];
@@ -64,21 +64,6 @@ public static class Level6Scene
         Host.Button("SkipBtn", canvas, story.SkipAll);
 
         CommonPrefabs.PopupLayer();
-    }
-
-    static RectTransform TopButton(string name, Transform parent)
-    {
-        var rt = (RectTransform)Host.Add<Image>(name, parent).transform;
-        rt.anchoredPosition = new Vector2(0, 100);
-        return rt;
-    }
-
-    static Armature Arm(string name, Transform parent, params string[] anims)
-    {
-        var arm = Host.Add<Armature>(name, parent);
-        arm.animator = Host.Add<Animator>(arm);
-        arm.anims = anims;
-        return arm;
     }
 
     public static void RegisterPrefabs()

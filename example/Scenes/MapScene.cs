@@ -18,19 +18,8 @@ public static class MapScene
             Host.Button(level, () => view.OnLevelClick(n));
         }
         var ui = page.uiController = Host.Add<MapUIController>("MapUI", page.transform);
-        ui.topButtons = new[] { TopButton("SettingBtn", ui.transform, -4), TopButton("ShopBtn", ui.transform, 4) };
+        ui.topButtons = new[] { Host.Rect("SettingBtn", ui.transform, -4, -60), Host.Rect("ShopBtn", ui.transform, 4, -60) };
         CommonPrefabs.Particles(page);
         CommonPrefabs.PopupLayer();
-    }
-
-    static RectTransform TopButton(string name, Transform parent, float x)
-    {
-        var btn = (RectTransform)Host.Obj(name, parent).transform;
-        btn.anchoredPosition = new Vector2(x, -60);
-        return btn;
-    }
-
-    public static void RegisterPrefabs()
-    {
     }
 }
