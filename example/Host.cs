@@ -3,6 +3,7 @@
 // fields and wiring the scene would give, then the stand-in's frame driver runs it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Bone2D;
 using UnityEngine;
 using UnityEngine.Events;
@@ -213,19 +214,33 @@ public static class Host
         return sprite;
     }
 
-    /// <summary>A player's drag of a tool from where it is to a world point, one drag step a frame (30 by default: half a second, a finger's pace). As in Unity,
-    /// a tool that got deactivated meanwhile gets no more drag events.</summary>
+    /// <summary>A player's drag of a tool from where it is to a world point, one drag step a frame (30 by default:
+    /// half a second, a finger's pace).</summary>
     public static void Drag(Component tool, Vector3 to, int steps = 30)
     {
         var from = tool.transform.position;
-        var data = new PointerEventData() { position = from };
+        Move(tool, Enumerable.Range(1, steps).Select(i => Vector3.Lerp(from, to, (float)i / steps)));
+    }
+
+    /// <summary>A player's rub: the tool taken to each point in turn and rubbed there for some frames, one drag step a
+    /// frame, then let go.</summary>
+    public static void Rub(Component tool, int frames, params Vector3[] points)
+    {
+        Move(tool, points.SelectMany(p => Enumerable.Range(0, frames).Select(i => p + new Vector3(i % 2 * 0.1f, 0, 0))));
+    }
+
+    // The finger down on the tool, through the path one frame a step, then up. As in Unity, a tool that got
+    // deactivated meanwhile gets no more drag events.
+    static void Move(Component tool, IEnumerable<Vector3> path)
+    {
         if (!Reaches(tool))
             return;
+        var data = new PointerEventData { position = tool.transform.position };
         foreach (var h in tool.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
-        for (var i = 1; i <= steps; i++)
+        foreach (var point in path)
         {
-            data.position = Vector3.Lerp(from, to, (float)i / steps);
-            Input.mousePosition = data.position;
+            data.position = point;
+            Input.mousePosition = point;
             if (tool.gameObject.activeInHierarchy) foreach (var h in tool.GetComponents<IDragHandler>()) h.OnDrag(data);
             FrameDriver.RunFrame();
         }

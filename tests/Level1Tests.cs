@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Bone2D;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -21,26 +20,13 @@ public class Level1Tests : GameTest
         Run(5);
     }
 
-    // A player's rub: the tool is taken to the point and rubbed there, one drag step a frame.
-    static void Rub(Component tool, Vector3 at, int frames = 100)
-    {
-        var data = new PointerEventData() { position = tool.transform.position };
-        foreach (var h in tool.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
-        for (var i = 0; i < frames; i++)
-        {
-            data.position = at + new Vector3(i % 2 == 0 ? 0.1f : -0.1f, 0, 0);
-            Input.mousePosition = data.position;
-            foreach (var h in tool.GetComponents<IDragHandler>()) h.OnDrag(data);
-            FrameDriver.RunFrame();
-        }
-        foreach (var h in tool.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
-        Run(0.6f);
-    }
-
     static void RubTool(int i, int frames = 100)
     {
         foreach (var target in Tool(i).GetComponent<CollisionTriggerTool>().targets)
-            Rub(Tool(i), target.transform.position, frames);
+        {
+            Host.Rub(Tool(i), frames, target.transform.position);
+            Run(0.6f);
+        }
     }
 
     static void Pick(int bar, int item) => UI.SecondIcons[bar].GetChild(item).GetComponent<Toggle>().isOn = true;
@@ -127,7 +113,10 @@ public class Level1Tests : GameTest
         StartLevel();
         var targets = Tool(tool).GetComponent<CollisionTriggerTool>().targets;
         foreach (var target in targets.Take(spots))
-            Rub(Tool(tool), target.transform.position, frames);
+        {
+            Host.Rub(Tool(tool), frames, target.transform.position);
+            Run(0.6f);
+        }
         Run(2);
         Assert.False(Tool(tool).Complete);
         Assert.False(Logged("sound: UI/tool_done"));

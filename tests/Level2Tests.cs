@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 public class Level2Tests : GameTest
@@ -18,21 +17,10 @@ public class Level2Tests : GameTest
         Run(6);
     }
 
-    // A player's finger holding the tool on each patch for a while, one drag step a frame.
-    static void Rub(CollisionTriggerTool tool, int steps = 110)
+    // A player's finger rubbing the tool on each patch for a while.
+    static void Rub(CollisionTriggerTool tool)
     {
-        var data = new PointerEventData() { position = tool.transform.position };
-        tool.drager.OnBeginDrag(data);
-        foreach (var patch in tool.targets)
-        {
-            for (var i = 0; i < steps; i++)
-            {
-                data.position = patch.transform.position + new Vector3(i % 2 * 0.1f, 0);
-                tool.drager.OnDrag(data);
-                FrameDriver.RunFrame();
-            }
-        }
-        tool.drager.OnEndDrag(data);
+        Host.Rub(tool, 110, tool.targets.Select(t => t.transform.position).ToArray());
         Run(2.5f);
     }
 

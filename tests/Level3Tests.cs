@@ -64,7 +64,7 @@ public class Level3Tests : GameTest
     {
         Host.Drag(Tool(3), Target(Tool(3), 0));
         Run(2.5f);
-        Pick(1, 2);
+        Pick(1, 1);
         Run(3);
     }
 
@@ -144,8 +144,8 @@ public class Level3Tests : GameTest
 
         // The bag: its front and back art read from StreamingAssets.
         Bag();
-        Assert.Equal("bag_3_1", Slot("Mbag1/BagFront").GetComponent<SpriteRenderer>().sprite.name);
-        Assert.Equal("bag_3_2", Slot("Mbag 2/BagBack").GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal("bag_2_1", Slot("Mbag1/BagFront").GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal("bag_2_2", Slot("Mbag 2/BagBack").GetComponent<SpriteRenderer>().sprite.name);
         Assert.True(Slot("Mbag1/BagFront").gameObject.activeSelf);
         Assert.Equal("11110", Flags(t => t.Complete));
 

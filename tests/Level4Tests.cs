@@ -1,7 +1,6 @@
 using System.Linq;
 using Bone2D;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -14,23 +13,6 @@ public class Level4Tests : GameTest
     static T Popup<T>(string name) => GameObject.Find(name).GetComponent<T>();
     static Image Img(Component root, string path) => root.transform.Find(path).GetComponent<Image>();
     static int Colour(Component root) => root.transform.Find("slots/cup_2").GetComponent<Slot>().displayIndex;
-
-    // A player's rub: the tool held over each point for some frames, then let go.
-    static void Stroke(Component tool, int frames, params Vector3[] points)
-    {
-        var data = new PointerEventData() { position = tool.transform.position };
-        foreach (var h in tool.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
-        foreach (var point in points)
-        {
-            for (int i = 0; i < frames; i++)
-            {
-                data.position = point;
-                foreach (var h in tool.GetComponents<IDragHandler>()) h.OnDrag(data);
-                FrameDriver.RunFrame();
-            }
-        }
-        foreach (var h in tool.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
-    }
 
     static Vector3[] Targets(Collider2D[] cols) => cols.Select(c => c.transform.position).ToArray();
 
@@ -50,7 +32,7 @@ public class Level4Tests : GameTest
     static void BrushTeeth()
     {
         var popup = OpenBrushPopup();
-        Stroke(popup.brushTool, 95, Targets(Ctt(popup.brushTool).targets));
+        Host.Rub(popup.brushTool, 95, Targets(Ctt(popup.brushTool).targets));
         Run(2.5f);
         for (int i = 0; i < 2; i++)
         {
@@ -62,9 +44,9 @@ public class Level4Tests : GameTest
 
     static void Shave()
     {
-        Stroke(View.creamTool, 2, Targets(View.creamTool.GetComponent<FoamTool>().targets));
+        Host.Rub(View.creamTool, 2, Targets(View.creamTool.GetComponent<FoamTool>().targets));
         Run(1.5f);
-        Stroke(Tool(1), 95, Targets(Ctt(Tool(1)).targets));
+        Host.Rub(Tool(1), 95, Targets(Ctt(Tool(1)).targets));
         Run(3);
     }
 
@@ -88,7 +70,7 @@ public class Level4Tests : GameTest
         WashPageManager.Instance.uiController.SecondIcons[0].GetChild(blade).GetComponent<Toggle>().isOn = true;
         Press(WashPageManager.Instance.uiController.secondBar, "CloseBtn");
         Run(2.5f);
-        Stroke(Tool(3), 40, Targets(Ctt(Tool(3)).targets));
+        Host.Rub(Tool(3), 40, Targets(Ctt(Tool(3)).targets));
         Run(3);
     }
 
@@ -174,13 +156,13 @@ public class Level4Tests : GameTest
         Begin();
         var cream = View.creamTool;
         var foam = cream.GetComponent<FoamTool>();
-        Stroke(cream, 2, Targets(foam.targets));
+        Host.Rub(cream, 2, Targets(foam.targets));
         Assert.Equal(0, foam.foamContainer.childCount);
         BrushTeeth();
         Assert.True(cream.touchEnable);
         Assert.False(Tool(2).touchEnable);
         Assert.False(Tool(1).gameObject.activeSelf);
-        Stroke(cream, 2, Targets(foam.targets));
+        Host.Rub(cream, 2, Targets(foam.targets));
         Run(1);
         Assert.Equal(2, foam.foamContainer.childCount);
         Assert.True(Tool(1).gameObject.activeSelf);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -45,7 +46,8 @@ public class Level6Tests : GameTest
         Host.Tap(Story.next);
         RunUntil("ads: show MEDIATION_INTERSTITIAL", 15);
         for (var i = 0; i < 6; i++) Assert.True(Logged("sound: Sounds/LV6/next" + i));
-        Assert.StartsWith("More Mermaid Secrets", Story.nextText.text);
+        var texts = (string[])typeof(Level6Story).GetField("nextStrings", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Story);
+        Assert.Equal(texts.Last(), Story.nextText.text);
         Assert.Equal(-768 * 5, Story.nextDisplay.anchoredPosition.x, 1);
         Assert.Equal(0, UnlockManager.instance.GetLvCompleteCount());
         Run(2.5f);

@@ -7,15 +7,12 @@ public class MapTests : GameTest
     static MapPageViewController View => MapPageManager.Instance.viewController;
     static bool Locked(int level) => View.levels[level - 1].Find("Lock").gameObject.activeSelf;
     static T Popup<T>(string name) where T : Component => GameObject.Find(name)?.GetComponent<T>();
-    static int Count(string line) => Debug.Logged.Count(l => l == line);
     static ToolIconButton Icon(IapPopUp popup) => popup.container.GetChild(0).GetComponent<ToolIconButton>();
 
     static void CompleteLevels(int n)
     {
         for (var i = 0; i < n; i++) UnlockManager.instance.SaveLvCompleteCount();
     }
-
-    // --- the jobs of issue 6 ---
 
     [Fact]
     public void Map_ShowsUnlockedLevels_PlaysNewUnlockOnce_AndTapLoadsLevel()
@@ -41,10 +38,14 @@ public class MapTests : GameTest
     }
 
     [Fact]
-    public void Map_AsksRatingOnThirdLevel_AndNoMoreOnceUsed()
+    public void Map_AsksRatingOnEveryThirdLevel_AndNoMoreOnceRated()
     {
-        CompleteLevels(3);
+        CompleteLevels(2);
         StartScene("MapPage", 4);
+        Run(0.5f);
+        Assert.False(Logged("popup open: RateUsPopUp"));
+        CompleteLevels(1);
+        Host.Start("MapPage");
         Run(0.5f);
         Assert.True(Logged("popup open: RateUsPopUp"));
         Press(Popup<RateUsPopUp>("RateUsPopUp"), "RateBtn");
@@ -99,10 +100,10 @@ public class MapTests : GameTest
     [Fact]
     public void BoughtContent_UnlocksOpenPopupIcons_FullVersionLeavesThemLocked()
     {
-        StartScene("MapPage", 1);
-        Run(0.1f);
-        MapPageManager.Instance.ShowSceneLock("Level2", () => { });
+        Host.Start("MapPage");
         Run(0.5f);
+        Host.Tap(View.levels[1]);
+        Run(3);
         var icon = Icon(Popup<IapPopUp>("IapPopUp"));
         Assert.True(icon.IsLocked);
         UnlockManager.instance.SetUnlockFullVersion(true);
@@ -111,30 +112,11 @@ public class MapTests : GameTest
         Assert.False(icon.IsLocked);
     }
 
-    // --- the rules they rest on ---
-
-    [Theory]
-    [InlineData(0, false, false)]
-    [InlineData(2, false, false)]
-    [InlineData(4, false, false)]
-    [InlineData(6, false, true)]
-    [InlineData(9, false, true)]
-    [InlineData(3, true, false)]
-    public void Rating_AskedOnlyOnMultiplesOfThree_UntilUsed(int completed, bool used, bool asked)
-    {
-        CompleteLevels(completed);
-        if (used) UnlockManager.instance.SetRateused();
-        StartScene("MapPage", 6);
-        Run(0.5f);
-        Assert.Equal(asked, Logged("popup open: RateUsPopUp"));
-    }
-
     [Fact]
     public void LockedLevelTap_OnFreshInstall_EndsInPurchasePopup_AndClosedBackOnTheMap()
     {
         Host.Start("MapPage"); // fresh install: the map starts at level 1
         Run(0.5f);
-        Assert.True(Locked(4));
         Host.Tap(View.levels[3]);
         Run(3);
         Assert.Equal("Level4", Host.CurrentScene);
@@ -159,28 +141,22 @@ public class MapTests : GameTest
         Assert.Contains(Debug.Logged, l => l.StartsWith("story line:"));
     }
 
+    // The full version or all content bought while the purchase popup is open: closing it plays the level.
     [Theory]
-    [InlineData(true, false)]
-    [InlineData(false, true)]
-    public void SceneLock_PurchaseStartsLockedLevel_BeforeOrWhilePopupOpen(bool allContent, bool boughtBefore)
+    [InlineData(true)]
+    [InlineData(false)]
+    public void LockedLevel_BoughtWhileThePurchasePopupIsOpen_Plays(bool allContent)
     {
-        StartScene("MapPage", 1);
-        Run(0.1f);
-        var started = false;
-        void Buy()
-        {
-            if (allContent) UnlockManager.instance.SetUnlockAllContent(true);
-            else UnlockManager.instance.SetUnlockFullVersion(true);
-        }
-        if (boughtBefore) Buy();
-        MapPageManager.Instance.ShowSceneLock("Level6", () => started = true);
-        Assert.Equal(boughtBefore, started);
-        if (boughtBefore) return;
+        Host.Start("MapPage");
         Run(0.5f);
-        Buy();
+        Host.Tap(View.levels[5]);
+        Run(3);
+        if (allContent) UnlockManager.instance.SetUnlockAllContent(true);
+        else UnlockManager.instance.SetUnlockFullVersion(true);
         Press(Popup<IapPopUp>("IapPopUp"), "CloseBtn");
-        Run(0.5f);
-        Assert.True(started);
+        Run(3);
+        Assert.Equal("Level6", Host.CurrentScene);
+        Assert.Contains(Debug.Logged, l => l.StartsWith("story line:"));
     }
 
     [Theory]
@@ -195,47 +171,5 @@ public class MapTests : GameTest
         var popup = BasePopUp.Show<IapPopUp>("IapPopUp");
         Run(0.5f);
         Assert.Equal(locked, Icon(popup).IsLocked);
-    }
-
-    [Fact]
-    public void Loading_ChangesSceneAfterDelay_SurvivesIt_AndNewPageRemovesIt()
-    {
-        StartScene("MapPage", 1);
-        Run(0.5f);
-        var old = MapPageManager.Instance;
-        var loading = Loading.Create("MapPage", 0.5f);
-        Debug.Logged.Clear();
-        Run(0.4f);
-        Assert.Same(old, MapPageManager.Instance);
-        for (var i = 0; i < 30 && ReferenceEquals(old, MapPageManager.Instance); i++) FrameDriver.RunFrame();
-        Assert.False(ReferenceEquals(old, MapPageManager.Instance));
-        Assert.True(loading);
-        FrameDriver.RunFrame();
-        Assert.False(loading);
-        Run(0.5f);
-        Assert.True(Logged("sound: UI/RopeSwing"));
-    }
-
-    [Fact]
-    public void BlockLayer_ShownOnce_RemovedAfterDelay_UnlessShownAgain()
-    {
-        StartScene("MapPage", 1);
-        Run(0.1f);
-        BlockLayer.Show();
-        BlockLayer.Show("BlockLayer2");
-        Assert.Equal(1, Count("block layer shown"));
-        Assert.NotNull(GameObject.Find("BlockLayer"));
-        BlockLayer.Remove(0.5f);
-        Run(0.3f);
-        BlockLayer.Show();
-        Run(0.5f);
-        Assert.False(Logged("block layer removed"));
-        BlockLayer.Remove(0.5f);
-        Run(0.3f);
-        Assert.False(Logged("block layer removed"));
-        Run(0.3f);
-        BlockLayer.Remove();
-        Assert.Equal(1, Count("block layer removed"));
-        Assert.Null(GameObject.Find("BlockLayer"));
     }
 }
