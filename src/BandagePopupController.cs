@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -8,21 +7,18 @@ public class BandagePopupController : PaintPopUp
 {
     public RenderTexturePainter bandagePaint;
 
-    protected override IEnumerator Start()
+    protected override BaseView View
     {
-        checkViewLoaded = CurePageManager.Instance.gameViewController;
-        return base.Start();
+        get { return CurePageManager.Instance.gameViewController; }
     }
 
-    protected override void OnStart()
+    protected override RenderTexturePainter Painter
     {
-        base.OnStart();
-        bandagePaint.Init();
+        get { return bandagePaint; }
     }
 
-    protected override void OnClose()
+    protected override void OnPainted()
     {
-        base.OnClose();
         CurePageManager.Instance.gameViewController.RefreshBandageDisplay(this);
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -8,21 +7,18 @@ public class BikePaintPopupController : PaintPopUp
 {
     public RenderTexturePainter bandagePaint;
 
-    protected override IEnumerator Start()
+    protected override BaseView View
     {
-        checkViewLoaded = RepairPageManager.Instance.gameViewController;
-        return base.Start();
+        get { return RepairPageManager.Instance.gameViewController; }
     }
 
-    protected override void OnStart()
+    protected override RenderTexturePainter Painter
     {
-        base.OnStart();
-        bandagePaint.Init();
+        get { return bandagePaint; }
     }
 
-    protected override void OnClose()
+    protected override void OnPainted()
     {
-        base.OnClose();
         RepairPageManager.Instance.gameViewController.RefreshBikeDisplay(this);
     }
 }

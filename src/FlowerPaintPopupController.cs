@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -8,21 +7,18 @@ public class FlowerPaintPopupController : PaintPopUp
 {
     public RenderTexturePainter canvasPaint;
 
-    protected override IEnumerator Start()
+    protected override BaseView View
     {
-        checkViewLoaded = MakeFlowerPageManager.Instance.gameViewController;
-        return base.Start();
+        get { return MakeFlowerPageManager.Instance.gameViewController; }
     }
 
-    protected override void OnStart()
+    protected override RenderTexturePainter Painter
     {
-        base.OnStart();
-        canvasPaint.Init();
+        get { return canvasPaint; }
     }
 
-    protected override void OnClose()
+    protected override void OnPainted()
     {
-        base.OnClose();
         MakeFlowerPageManager.Instance.gameViewController.OnPaintFlowerDone(this);
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using DG.Tweening;
 using UnityEngine;
 
@@ -5,11 +6,37 @@ using UnityEngine;
 /// Shared part of the paint popups (flower, bandage, bike): a painted canvas, a pattern on top of
 /// it and draggable stickers. The pattern and sticker buttons call ChangePattern and AddSticker.
 /// </summary>
-public class PaintPopUp : BasePopUp
+public abstract class PaintPopUp : BasePopUp
 {
     [Space]
     public SpriteRenderer pattern;
     public Transform stickerContainer;
+
+    // The view the popup waits for and hands its painting to once it has closed.
+    protected abstract BaseView View { get; }
+
+    // The popup's canvas, readied as it opens.
+    protected abstract RenderTexturePainter Painter { get; }
+
+    protected abstract void OnPainted();
+
+    protected override IEnumerator Start()
+    {
+        checkViewLoaded = View;
+        return base.Start();
+    }
+
+    protected override void OnStart()
+    {
+        base.OnStart();
+        Painter.Init();
+    }
+
+    protected override void OnClose()
+    {
+        base.OnClose();
+        OnPainted();
+    }
 
     public void ChangePattern(Sprite sprite)
     {

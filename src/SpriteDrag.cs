@@ -3,13 +3,12 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Drags a sprite sticker with the pointer (a world position in the stand-in), lifted by
-/// dragOffsetZ while it moves.
+/// Drags a sprite sticker with the finger, lifted by dragOffsetZ while it moves.
 /// </summary>
 public class SpriteDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
     [Space]
-    // Whether a drag over UI is ignored; the stand-in has no UI ray test, so it is only kept.
+    // Set by the popups that add stickers; the drag itself does not read it.
     public bool dragCheckUGUI = true;
     public float dragOffsetZ;
     // True: the sprite's origin sits at the pointer plus dragOffset; false: the grab offset is kept.

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Drags a UI tool with the pointer (the pointer position is a world position in the stand-in).
+/// Drags a UI tool with the finger.
 /// A drop sends the tool home unless a handler took it over (turned its drag off) meanwhile.
 /// </summary>
 public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler

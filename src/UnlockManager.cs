@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Progress and purchases, kept in PlayerPrefs. Nothing in the game sells anything: only tests call
+/// Progress and purchases, kept in PlayerPrefs. The game itself sells nothing: no page calls
 /// SetUnlockAllContent / SetUnlockFullVersion.
 /// </summary>
 public class UnlockManager
@@ -54,7 +54,7 @@ public class UnlockManager
         return PlayerPrefs.GetInt(FullVersionKey) == 1;
     }
 
-    // Purchases (tests only): the open page and popups unlock what was bought at once.
+    // A purchase: the open page and popups unlock what was bought at once.
     public void SetUnlockAllContent(bool unlocked)
     {
         PlayerPrefs.SetInt(AllContentKey, unlocked ? 1 : 0);
