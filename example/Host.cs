@@ -266,7 +266,7 @@ public static class Host
     {
         if (!Reaches(target))
             return;
-        var data = new PointerEventData() { position = target.transform.position };
+        var data = new PointerEventData { position = target.transform.position };
         Input.mousePosition = data.position;
         foreach (var h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
