@@ -186,12 +186,17 @@ public static class Host
         return bar;
     }
 
-    /// <summary>A paint popup's pattern and sticker buttons, each handing its icon's sprite on, and its close button.</summary>
-    public static void PaintButtons(PaintPopUp paint, Transform parent)
+    /// <summary>A paint popup's parts under root: its canvas (returned), pattern, sticker board, the pattern and
+    /// sticker buttons, each handing its icon's sprite on, and the close button.</summary>
+    public static RenderTexturePainter PaintParts(PaintPopUp paint, Transform root)
     {
-        Buttons("Patterns", parent, "Pattern", 3, b => paint.ChangePattern(Icon(b)));
-        Buttons("Stickers", parent, "Sticker", 3, b => paint.AddSticker(Icon(b)));
-        Button("CloseBtn", parent, paint.Close);
+        var canvas = Add<RenderTexturePainter>("Canvas", root);
+        paint.pattern = Add<SpriteRenderer>("Pattern", root);
+        paint.stickerContainer = Board(root);
+        Buttons("Patterns", root, "Pattern", 3, b => paint.ChangePattern(Icon(b)));
+        Buttons("Stickers", root, "Sticker", 3, b => paint.AddSticker(Icon(b)));
+        Button("CloseBtn", root, paint.Close);
+        return canvas;
     }
 
     static Sprite Icon(GameObject button) => button.transform.Find("Icon").GetComponent<Image>().sprite;

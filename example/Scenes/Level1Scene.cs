@@ -84,10 +84,7 @@ public static class Level1Scene
     {
         var popup = Host.Prefab("BandagePopup").AddComponent<BandagePopupController>();
         popup.container = Host.Obj("Container", popup.transform).transform;
-        popup.bandagePaint = Host.Add<RenderTexturePainter>("Canvas", popup.container);
-        popup.pattern = Host.Add<SpriteRenderer>("Pattern", popup.container);
-        popup.stickerContainer = Host.Board(popup.container);
-        Host.PaintButtons(popup, popup.container);
+        popup.bandagePaint = Host.PaintParts(popup, popup.container);
     }
 
 

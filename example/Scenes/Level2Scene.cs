@@ -89,11 +89,8 @@ public static class Level2Scene
         }
 
         var paint = Host.Prefab("PaintBikePopup").AddComponent<BikePaintPopupController>();
-        paint.bandagePaint = Host.Add<RenderTexturePainter>("Canvas", paint.transform);
-        paint.pattern = Host.Add<SpriteRenderer>("Pattern", paint.transform);
+        paint.bandagePaint = Host.PaintParts(paint, paint.transform);
         paint.pattern.sprite = Host.Sprite("bike_pattern_1");
-        paint.stickerContainer = Host.Board(paint.transform);
-        Host.PaintButtons(paint, paint.transform);
     }
 
     // A painted patch on the bike that a rubbing tool fades away.

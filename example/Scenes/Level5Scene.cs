@@ -75,10 +75,7 @@ public static class Level5Scene
     {
         var paint = Host.Prefab("FlowerPaintPopup").AddComponent<FlowerPaintPopupController>();
         paint.container = Host.Obj("Content", paint.transform).transform;
-        paint.canvasPaint = Host.Add<RenderTexturePainter>("Canvas", paint.container);
-        paint.pattern = Host.Add<SpriteRenderer>("Pattern", paint.container);
-        paint.stickerContainer = Host.Board(paint.container);
-        Host.PaintButtons(paint, paint.container);
+        paint.canvasPaint = Host.PaintParts(paint, paint.container);
 
         var add = Host.Prefab("AddFlowerPopup").AddComponent<AddFlowerPopupController>();
         add.container = Host.Obj("Content", add.transform).transform;
