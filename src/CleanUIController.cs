@@ -73,8 +73,8 @@ public class CleanUIController : MonoBehaviour {
     public void ShowHandTip(Vector3 startPos, Vector3 endPos, float during) {
         m_HandTipQue.Kill();
         handTip.gameObject.SetActive(true);
-        // Color is reset to opaque white because the loop leaves the hand faded to zero alpha.
-        handTip.GetComponentInChildren<UnityEngine.UI.Image>().color = Color.white;
+        // Color is reset to clear white so the loop's first step fades the hand in.
+        handTip.GetComponentInChildren<UnityEngine.UI.Image>().color = new Color(1, 1, 1, 0);
         handTip.position = startPos;
         handTip.transform.SetAsLastSibling();
 

@@ -250,8 +250,7 @@ public class MakeFlowerGameViewController : BaseView
         BlockLayer.Show("BlockLayer2");
         SetToolDone(tools[2].gameObject);
         BlockLayer.Remove(2);
-        // The particle is placed at the sticker container, not at flowerContainer.
-        MakeFlowerPageManager.Instance.quanpingsmallParticle.transform.position = flowerStickerContainer.position;
+        MakeFlowerPageManager.Instance.quanpingsmallParticle.transform.position = flowerContainer.position;
 
         MakeFlowerPageManager.Instance.quanpingsmallParticle.Play();
         AudioManager.Instance.PlaySoundEffect("UI/shiny");

@@ -80,7 +80,7 @@ public class MakeFlowerUIController : MonoBehaviour
     {
         m_HandTipQue.Kill(false);
         handTip.gameObject.SetActive(true);
-        handTip.GetComponentInChildren<Image>().color = Color.white;
+        handTip.GetComponentInChildren<Image>().color = new Color(1, 1, 1, 0);
         handTip.position = startPos;
         // Drawn last among its siblings so the hand sits above the bars it points at.
         handTip.transform.SetAsLastSibling();

@@ -74,8 +74,9 @@ public class WashUIController : MonoBehaviour
     {
         m_HandTipQue.Kill (false);
         handTip.gameObject.SetActive (true);
-        // Resets alpha to opaque, because a killed sequence can leave the image half faded.
-        handTip.GetComponentInChildren<Image> ().color = Color.white;
+        // Resets alpha to clear, because a killed sequence can leave the image half faded and the
+        // loop's first step fades it in.
+        handTip.GetComponentInChildren<Image> ().color = new Color (1, 1, 1, 0);
         handTip.position = startPos;
         // Moves the hint to the top of its siblings so it draws above the bars it points at.
         handTip.transform.SetAsLastSibling();
