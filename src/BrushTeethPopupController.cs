@@ -75,8 +75,8 @@ public class BrushTeethPopupController : BasePopUp
 
             // Share of colliders cleared so far. For example, 5 total with 2 still targeted gives
             // 0.6.
-            float process = ((float)(tool.totalColliderCount - tool.targetColliderCount)) / (float)tool.totalColliderCount;
-            Messenger.DispatchEvent("event_set_progress_indicator_progress", tool.name, process);
+            float progress = ((float)(tool.totalColliderCount - tool.targetColliderCount)) / (float)tool.totalColliderCount;
+            Messenger.DispatchEvent("event_set_progress_indicator_progress", tool.name, progress);
             doneParticle.transform.position = circle.position;
             doneParticle.Play();
             AudioManager.Instance.PlaySoundEffect("UI/shiny");

@@ -113,8 +113,8 @@ public class CleanGameViewController : BaseView
         BlockLayer.Show("BlockLayer2");
         var tool = tools[0].GetComponent<CollisionTriggerTool>();
         // play particle
-        var partile = tool.GetComponentInChildren<ParticleSystem>();
-        partile.Play();
+        var particle = tool.GetComponentInChildren<ParticleSystem>();
+        particle.Play();
         // clear alpha 
         var currentTarget = tool.currentCollider.transform;
         var slot = tool.currentCollider.transform.parent.GetComponent<Slot>();
@@ -131,7 +131,7 @@ public class CleanGameViewController : BaseView
                     SetToolDone(tool.gameObject);
                 };
             }, true);
-            partile.Stop();
+            particle.Stop();
             tool.SetDragEnable(true);
             // back position
             tool.drager.BackPosition();
@@ -402,10 +402,10 @@ public class CleanGameViewController : BaseView
             AudioManager.Instance.PlaySoundEffect("UI/tool_done");
 
             var starTrans = Resources.Load<Transform>("StarAnimImage");
-            var StarAnimImage = Instantiate<Transform>(starTrans);
-            StarAnimImage.DOMove(t.transform.position + new Vector3(0.2f, 0, 0), 0.5f).SetDelay(0.5f).OnComplete(() =>
+            var starAnimImage = Instantiate<Transform>(starTrans);
+            starAnimImage.DOMove(t.transform.position + new Vector3(0.2f, 0, 0), 0.5f).SetDelay(0.5f).OnComplete(() =>
             {
-                Destroy(StarAnimImage.gameObject);
+                Destroy(starAnimImage.gameObject);
             });
         }));
         CleanPageManager.Instance.quanpingParticle.Play();

@@ -410,11 +410,11 @@ public class CureGameViewController : BaseView {
 
         StartCoroutine(DelayCallBack(0.7f, () => {
             AudioManager.Instance.PlaySoundEffect("UI/tool_done");
-            Transform starAnimImage = Resources.Load<Transform>("StarAnimImage");
-            Transform StarAnimImage = Instantiate(starAnimImage);
+            Transform starPrefab = Resources.Load<Transform>("StarAnimImage");
+            Transform starAnimImage = Instantiate(starPrefab);
 
-            StarAnimImage.DOMove(t.transform.position + new Vector3(0.2f, 0f, 0f), 0.5F).SetDelay(0.5f).OnComplete(()=>{
-                Destroy(StarAnimImage.gameObject);
+            starAnimImage.DOMove(t.transform.position + new Vector3(0.2f, 0f, 0f), 0.5F).SetDelay(0.5f).OnComplete(()=>{
+                Destroy(starAnimImage.gameObject);
             });
 
             CurePageManager.Instance.quanpingParticle.Play();
@@ -452,8 +452,8 @@ public class CureGameViewController : BaseView {
 
     private void ShowMagicParticle(){
         Transform particle = Resources.Load<Transform>("MagicParticle");
-        Transform partilceFx = Instantiate(particle);
-        partilceFx.gameObject.SetActive(true);
+        Transform particleFx = Instantiate(particle);
+        particleFx.gameObject.SetActive(true);
     }
 
     public void OnGameDone(){

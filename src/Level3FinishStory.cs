@@ -65,9 +65,9 @@ public class Level3FinishStory : LevelStoryBase {
         this.mainArmature.animator.CrossFade(animNames[curIndex - 1], 0.1f);
         // timeLine counts from 1, so value 1 picks headIcons[0]; values outside the icon array
         // keep the current icon.
-        int beistime = (int)data.timeLine - 1;
-        if (beistime >= 0 && beistime < headIcons.Length) {
-            this.bottomText.headIcon.sprite = headIcons[beistime];
+        int itemIndex = (int)data.timeLine - 1;
+        if (itemIndex >= 0 && itemIndex < headIcons.Length) {
+            this.bottomText.headIcon.sprite = headIcons[itemIndex];
         }
     }
     /// <summary>

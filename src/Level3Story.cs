@@ -69,9 +69,9 @@ public class Level3Story : LevelStoryBase {
         else{
             this.mainArmature.animator.CrossFade (animNames[curIndex-1], 0.1f);
         }
-		int beistime = (int)data.timeLine - 1;
-		if (beistime >= 0 && beistime < headIcons.Length) {
-			this.bottomText.headIcon.sprite = headIcons[beistime];
+		int itemIndex = (int)data.timeLine - 1;
+		if (itemIndex >= 0 && itemIndex < headIcons.Length) {
+			this.bottomText.headIcon.sprite = headIcons[itemIndex];
 		}
 	}
 	/// <summary>

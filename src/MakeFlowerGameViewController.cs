@@ -351,23 +351,23 @@ public class MakeFlowerGameViewController : BaseView
             };
         }
 
-        Image dodo = t.GetComponent<Image>();
+        Image image = t.GetComponent<Image>();
 
-        if (dodo)
+        if (image)
         {
-            dodo.raycastTarget = true;
+            image.raycastTarget = true;
         }
 
         // The star flies in at 1.5s, before the tool is marked complete at 1.8s.
         StartCoroutine(DelayCallBack(1.5f, () =>
         {
             AudioManager.Instance.PlaySoundEffect("UI/tool_done");
-            Transform StarPrefab = Resources.Load<Transform>("StarAnimImage");
-            var StarAnimImage = UnityEngine.Object.Instantiate(StarPrefab);
+            Transform starPrefab = Resources.Load<Transform>("StarAnimImage");
+            var starAnimImage = UnityEngine.Object.Instantiate(starPrefab);
 
-            StarAnimImage.DOMove(t.transform.position + new Vector3(0.2f, 0, 0), 0.5f).SetDelay(0.5f).OnComplete(()=>
+            starAnimImage.DOMove(t.transform.position + new Vector3(0.2f, 0, 0), 0.5f).SetDelay(0.5f).OnComplete(()=>
             {
-                UnityEngine.Object.Destroy(StarAnimImage.gameObject);
+                UnityEngine.Object.Destroy(starAnimImage.gameObject);
             });
         }));
 

@@ -375,10 +375,10 @@ public class RepairGameViewController : BaseView
 		{
 			AudioManager.Instance.PlaySoundEffect("UI/tool_done");
 			Transform prefab = Resources.Load<Transform>("StarAnimImage");
-			Transform StarAnimImage = Instantiate(prefab);
-			StarAnimImage.DOMove(t.transform.position + new Vector3(0.2f, 0), 0.5f).SetDelay(0.5f).OnComplete(() =>
+			Transform starAnimImage = Instantiate(prefab);
+			starAnimImage.DOMove(t.transform.position + new Vector3(0.2f, 0), 0.5f).SetDelay(0.5f).OnComplete(() =>
 			{
-				Destroy(StarAnimImage.gameObject);
+				Destroy(starAnimImage.gameObject);
 			});
 		}));
 		AudioManager.Instance.PlaySoundEffect("UI/shiny");

@@ -132,8 +132,8 @@ public class WashGameViewController : BaseView
             }, true);
 
             // Share of colliders already cleared, e.g. 10 total with 4 left gives 0.6.
-            var process = (float)(tool.totalColliderCount - tool.targetColliderCount) / (float)tool.totalColliderCount;
-            Messenger.DispatchEvent("event_set_progress_indicator_progress", tool.name, process);
+            var progress = (float)(tool.totalColliderCount - tool.targetColliderCount) / (float)tool.totalColliderCount;
+            Messenger.DispatchEvent("event_set_progress_indicator_progress", tool.name, progress);
             WashPageManager.Instance.quanpingsmallParticle.transform.position = currentCollider.position;
             WashPageManager.Instance.quanpingsmallParticle.Play();
             AudioManager.Instance.PlaySoundEffect("UI/shiny");
@@ -191,8 +191,8 @@ public class WashGameViewController : BaseView
         var currentCollider = cTool.currentCollider.transform;
 
         // The first child under the collider's parent is the visible pimple, hidden here.
-        Transform parent = currentCollider.transform.parent.GetChild(0);
-        parent.gameObject.SetActive(false);
+        Transform pimple = currentCollider.transform.parent.GetChild(0);
+        pimple.gameObject.SetActive(false);
 
         cTool.RemoveCurrentCollider(() =>
         {
@@ -356,12 +356,12 @@ public class WashGameViewController : BaseView
             AudioManager.Instance.PlaySoundEffect("UI/tool_done");
 
             //显示获得的星星
-            var StarAnimImageRes = Resources.Load<Transform>("StarAnimImage");
-            var StarAnimImage = Instantiate(StarAnimImageRes);
+            var starPrefab = Resources.Load<Transform>("StarAnimImage");
+            var starAnimImage = Instantiate(starPrefab);
 
-            StarAnimImage.DOMove(t.transform.position + new Vector3(0.2f, 0, 0), 0.5f).SetDelay(0.5f).OnComplete(() =>
+            starAnimImage.DOMove(t.transform.position + new Vector3(0.2f, 0, 0), 0.5f).SetDelay(0.5f).OnComplete(() =>
             {
-                Destroy(StarAnimImage.gameObject);
+                Destroy(starAnimImage.gameObject);
             });
         }));
         WashPageManager.Instance.quanpingParticle.Play();
