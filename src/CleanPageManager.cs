@@ -28,10 +28,10 @@ public class CleanPageManager : GamePageManager
     protected override void OnLoadingRemoved()
     {
         ModuleManager.Instance.EnterModule("xxx", !PluginManager.Instance.IsAdRemovedByIAP);
-        ShowSceneLock("Level3", () => { StartMakeup(); });
+        ShowSceneLock("Level3", () => { StartClean(); });
     }
 
-    public void StartMakeup()
+    public void StartClean()
     {
         BlockLayer.Show("BlockLayer2");
         gameViewController.gameObject.SetActive(true);

@@ -27,11 +27,11 @@ public class MakeFlowerPageManager : GamePageManager
     {
         ModuleManager.Instance.EnterModule("xxx", !PluginManager.Instance.IsAdRemovedByIAP);
         ShowSceneLock("Level5", () => {
-            StartCleanup();
+            StartMakeFlower();
         });
     }
 
-    public void StartCleanup()
+    public void StartMakeFlower()
     {
         BlockLayer.Show("BlockLayer2");
 

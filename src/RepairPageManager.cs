@@ -28,11 +28,11 @@ public class RepairPageManager : GamePageManager
 
 		ShowSceneLock("Level2", () =>
 		{
-			StartMakeup();
+			StartRepair();
 		});
 	}
 
-	public void StartMakeup()
+	public void StartRepair()
 	{
 		BlockLayer.Show("BlockLayer2");
 		gameViewController.gameObject.SetActive(true);

@@ -38,11 +38,11 @@ public class WashPageManager : GamePageManager
         ModuleManager.Instance.EnterModule("xxx", !PluginManager.Instance.IsAdRemovedByIAP);
         ShowSceneLock("Level4", () =>
         {
-            StartMakeFood();
+            StartWash();
         });
     }
 
-    public void StartMakeFood()
+    public void StartWash()
     {
         BlockLayer.Show("BlockLayer2");
         gameViewController.gameObject.SetActive(true);

@@ -246,7 +246,7 @@ public class WashUIController : MonoBehaviour
         BasePopUp.Show<MakeJuicePopupController> ("PopPimplePopup", startPos);
     }
 
-    public void ShowChooseKifePopup(Transform startPos)
+    public void ShowChooseKnifePopup(Transform startPos)
     {
     }
 

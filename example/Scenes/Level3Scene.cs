@@ -15,7 +15,7 @@ public static class Level3Scene
         CommonPrefabs.Particles(page);
         page.toolDoneParticle = Host.Add<ParticleSystem>("ToolDoneParticle", page.transform);
 
-        // The game view, shown by StartMakeup.
+        // The game view, shown by StartClean.
         var view = page.gameViewController = Host.Add<CleanGameViewController>("GameView", Host.Root("Game").transform, false);
         view.container = Host.Obj("Container", view.transform).transform;
         var kim = view.mainArmature = Host.Arm("Kim", view.container, "lv3standby", "kim drink");
