@@ -75,7 +75,7 @@ public class BrushTeethPopupController : BasePopUp
 
             // Share of colliders cleared so far. For example, 5 total with 2 still targeted gives
             // 0.6.
-            float progress = ((float)(tool.totalColliderCount - tool.targetColliderCount)) / (float)tool.totalColliderCount;
+            float progress = (float)(tool.totalColliderCount - tool.targetColliderCount) / tool.totalColliderCount;
             Messenger.DispatchEvent("event_set_progress_indicator_progress", tool.name, progress);
             doneParticle.transform.position = circle.position;
             doneParticle.Play();

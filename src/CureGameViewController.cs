@@ -239,7 +239,7 @@ public class CureGameViewController : BaseView {
 
         // Only the cleaned container is copied; the painted texture is shared by reference, not
         // copied.
-        Transform stickerContainerCopy = UnityEngine.Object.Instantiate(stickerContainer) as Transform;
+        Transform stickerContainerCopy = UnityEngine.Object.Instantiate(stickerContainer);
         stickerContainerCopy.parent = bandageContainer;
         stickerContainerCopy.localScale = Vector3.one;
         stickerContainerCopy.localPosition = Vector3.zero;
@@ -274,7 +274,7 @@ public class CureGameViewController : BaseView {
 
             // Progress here is the share of colliders already cleared. The line only runs in the
             // branch where a slot is finished, so the indicator moves once per slot.
-            float progress = (float)(tool.totalColliderCount - tool.targetColliderCount) / (float)tool.totalColliderCount;
+            float progress = (float)(tool.totalColliderCount - tool.targetColliderCount) / tool.totalColliderCount;
             Messenger.DispatchEvent("event_set_progress_indicator_progress", tool.name, progress);
 
             CurePageManager.Instance.quanpingsmallParticle.transform.position = currentCollider.position;

@@ -49,7 +49,7 @@ public class Level3FinishStory : LevelStoryBase {
         // together.
         _datas.RemoveAt(0);
         CheckRoleAnimation(data);
-        bool dir = _direction[0] == DD.LEFT ? false : true;
+        bool dir = _direction[0] != DD.LEFT;
         _direction.RemoveAt(0);
         //read the sound clip
         float time = AudioHelper.Instance.PlaySoundEffectWithText(data.filePath, data.text, dir, () => {

@@ -43,7 +43,7 @@ public class Level3Story : LevelStoryBase {
 		SoundTimeLinePlayer.TimeLineData data = _datas[0];
 		_datas.RemoveAt(0);
         CheckRoleAnimation (data);
-        bool dir = _direction[0] == DD.LEFT ? false : true;
+        bool dir = _direction[0] != DD.LEFT;
         _direction.RemoveAt(0);
         
         //read the sound clip

@@ -44,7 +44,7 @@ public class Level4Story : LevelStoryBase
         _datas.RemoveAt(0);
         CheckRoleAnimation(data);
         // Only LEFT gives false. Every other value gives true.
-        var dir = _direction[0] == DD.LEFT ? false : true;
+        var dir = _direction[0] != DD.LEFT;
         _direction.RemoveAt(0);
         var time = AudioHelper.Instance.PlaySoundEffectWithText(data.filePath,data.text, dir, ()=>{});
         yield return new WaitForSeconds(time + 0.5f);

@@ -65,7 +65,7 @@ public class Level6Story : LevelStoryBase {
 		CheckRoleAnimation (data);
 		// Both lists lose their head entry each line, so they must be the same length or index
 		// errors follow.
-		bool dir = (int)_direction [0] == 0 ? false : true;
+		bool dir = _direction [0] != DD.LEFT;
 		_direction.RemoveAt (0);
 
 		// One-based number of the current line: it counts lines removed so far, including this

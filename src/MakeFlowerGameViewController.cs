@@ -137,7 +137,7 @@ public class MakeFlowerGameViewController : BaseView
 
         // The sticker group is cloned and placed at the container's origin with unit scale. The
         // popup's original stays where it is.
-        Transform newSticker = UnityEngine.Object.Instantiate(tempSticker) as Transform;
+        Transform newSticker = UnityEngine.Object.Instantiate(tempSticker);
         newSticker.parent = flowerStickerContainer;
         newSticker.localScale = Vector3.one;
         newSticker.localPosition = Vector3.zero;
@@ -241,7 +241,7 @@ public class MakeFlowerGameViewController : BaseView
             UnityEngine.Object.DestroyImmediate(sr.GetComponent<SpriteDrag>());
         }
 
-        Transform newSticker = UnityEngine.Object.Instantiate(tempSticker) as Transform;
+        Transform newSticker = UnityEngine.Object.Instantiate(tempSticker);
         newSticker.parent = flowerContainer;
         newSticker.localScale = Vector3.one;
         newSticker.localPosition = Vector3.zero;
@@ -256,7 +256,7 @@ public class MakeFlowerGameViewController : BaseView
         AudioManager.Instance.PlaySoundEffect("UI/shiny");
 
         //添加玩具
-        Transform newSticker2 = UnityEngine.Object.Instantiate(tempSticker) as Transform;
+        Transform newSticker2 = UnityEngine.Object.Instantiate(tempSticker);
 
         // The second clone is added without clearing handItemParent first, so repeating this step
         // stacks copies there.

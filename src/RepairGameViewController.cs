@@ -132,7 +132,7 @@ public class RepairGameViewController : BaseView
 			});
 
 			// Fraction of cleared colliders, e.g. 10 total with 4 left gives (10-4)/10 = 0.6.
-			float progress = (float) (tool.totalColliderCount - tool.targetColliderCount) / (float) tool.totalColliderCount;
+			float progress = (float) (tool.totalColliderCount - tool.targetColliderCount) / tool.totalColliderCount;
 			Messenger.DispatchEvent("event_set_progress_indicator_progress", tool.name, progress);
 			
 			RepairPageManager.Instance.quanpingsmallParticle.transform.position = currentSprite.transform.position;
@@ -165,7 +165,7 @@ public class RepairGameViewController : BaseView
 				tool.enabled = false;
 			});
 			
-			float progress = (float) (tool.totalColliderCount - tool.targetColliderCount) / (float) tool.totalColliderCount;
+			float progress = (float) (tool.totalColliderCount - tool.targetColliderCount) / tool.totalColliderCount;
 			Messenger.DispatchEvent("event_set_progress_indicator_progress", tool.name, progress);
 			
 

@@ -132,7 +132,7 @@ public class WashGameViewController : BaseView
             }, true);
 
             // Share of colliders already cleared, e.g. 10 total with 4 left gives 0.6.
-            var progress = (float)(tool.totalColliderCount - tool.targetColliderCount) / (float)tool.totalColliderCount;
+            var progress = (float)(tool.totalColliderCount - tool.targetColliderCount) / tool.totalColliderCount;
             Messenger.DispatchEvent("event_set_progress_indicator_progress", tool.name, progress);
             WashPageManager.Instance.quanpingsmallParticle.transform.position = currentCollider.position;
             WashPageManager.Instance.quanpingsmallParticle.Play();
