@@ -114,7 +114,7 @@ public class AddFlowerPopupController : BasePopUp
             target.transform.parent = stickerContainer;
             target.transform.localPosition = startPos;
             // Starts at zero scale so the DOScale below pops it in.
-            target.transform.localScale = Vector3.one * scale * 0f;
+            target.transform.localScale = Vector3.zero;
             target.transform.DOScale (Vector3.one * scale, .3f).SetEase (Ease.OutBack);
 
             var sr = target.AddComponent <SpriteRenderer>();

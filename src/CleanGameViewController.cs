@@ -95,8 +95,8 @@ public class CleanGameViewController : BaseView
         // a relative move, then nudged by (+0.6, -0.2).
         var targetPos = tool.currentCollider.transform.position - tool.drager.triggerPos.transform.position;
         targetPos.z = 0;
-        targetPos.x += 1f * 0.6f;
-        targetPos.y -= 1f * 0.2f;
+        targetPos.x += 0.6f;
+        targetPos.y -= 0.2f;
         tool.transform.DORotate(new Vector3(0, 0, 20f), 0.5f);
         tool.transform.DOMove(targetPos, 0.3f)
             .SetRelative().OnComplete(() => { CleanPageManager.Instance.uiController.ShowSecondBar(0); });
@@ -225,7 +225,7 @@ public class CleanGameViewController : BaseView
                     besomTool.gameObject.SetActive(true);
                     besomTool.DOScale(Vector3.one, 0.5f);
                     tool.gameObject.SetActive(false);
-                    CleanPageManager.Instance.uiController.ShowHandTip(besomTool.position + new Vector3(0, 0, 0),
+                    CleanPageManager.Instance.uiController.ShowHandTip(besomTool.position,
                         new Vector3(0, -3.12f), 3);
                 };
             }, true);
@@ -276,7 +276,7 @@ public class CleanGameViewController : BaseView
         // collider is removed.
         if (currentTarget.parent.position.x < -2.2f)
         {
-            currentTarget.parent.DOMoveX(-3f, 0.7f).SetRelative().SetEase(Ease.InBack).OnComplete(() => { });
+            currentTarget.parent.DOMoveX(-3f, 0.7f).SetRelative().SetEase(Ease.InBack);
             tool.RemoveTargetCollider(currentCollider, () =>
             {
                 tool.drager.BackPosition();

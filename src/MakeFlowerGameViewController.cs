@@ -416,7 +416,7 @@ public class MakeFlowerGameViewController : BaseView
     }
 
 
-    System.Collections.IEnumerator ShowFinishDialog()
+    IEnumerator ShowFinishDialog()
     {
         // The 1.3s wait lets the last tool's celebration play before the character moves away.
         yield return new WaitForSeconds(1.3f);

@@ -158,7 +158,7 @@ public class WashGameViewController : BaseView
         next.localScale = Vector3.zero;
         next.gameObject.SetActive(true);
         next.DOScale(Vector3.one, .8f);
-        WashPageManager.Instance.uiController.ShowHandTip(next.position, new Vector3(0, 0, 0), 3);
+        WashPageManager.Instance.uiController.ShowHandTip(next.position, Vector3.zero, 3);
     }
 
     public void OnTool3Hover(CollisionTriggerTool tool)
@@ -263,7 +263,7 @@ public class WashGameViewController : BaseView
         tool.clickTool = false;
         StartCoroutine(DelayCallBack(1f, () =>
         {
-            WashPageManager.Instance.uiController.ShowHandTip(tool.transform.position, new Vector3(0, 0, 0), 3);
+            WashPageManager.Instance.uiController.ShowHandTip(tool.transform.position, Vector3.zero, 3);
         }));
     }
 
@@ -330,7 +330,7 @@ public class WashGameViewController : BaseView
 
         var tool = tools[4].GetComponent<CollisionTriggerTool>();
         tool.transform.GetChild(0).Find("slots/cup_2").GetComponent<Slot>().displayIndex = controller.juiceColorIndex;
-        WashPageManager.Instance.uiController.ShowHandTip(tool.transform.position, new Vector3(0, 0, 0), 3);
+        WashPageManager.Instance.uiController.ShowHandTip(tool.transform.position, Vector3.zero, 3);
     }
 
     void SetToolDone(GameObject t)
