@@ -383,10 +383,10 @@ public class CleanGameViewController : BaseView
     {
         AudioManager.Instance.PlaySoundEffect("UI/shiny");
 
-        var mono = t.GetComponent<CollisionTriggerTool>();
-        if (mono)
+        var triggerTool = t.GetComponent<CollisionTriggerTool>();
+        if (triggerTool)
         {
-            mono.SetDragEnable(false);
+            triggerTool.SetDragEnable(false);
         }
         
         var image = t.GetComponent<Image>();

@@ -314,12 +314,12 @@ public class MakeFlowerGameViewController : BaseView
         BlockLayer.Show("BlockLayer2");
         // The bow sprites are assigned right away below. The flying copy is destroyed only after
         // its 0.7s jump ends.
-        SpriteRenderer temp = controller.flyBowknot;
+        SpriteRenderer flyBowknot = controller.flyBowknot;
 
-        temp.transform.DOScale(Vector3.one, 0.5f);
-        temp.transform.DOJump(bowknot.transform.position, 1f, 1, 0.7f).OnComplete(()=>
+        flyBowknot.transform.DOScale(Vector3.one, 0.5f);
+        flyBowknot.transform.DOJump(bowknot.transform.position, 1f, 1, 0.7f).OnComplete(()=>
         {
-            UnityEngine.Object.Destroy(temp.gameObject);
+            UnityEngine.Object.Destroy(flyBowknot.gameObject);
             bowknot.gameObject.SetActive(true);
             MakeFlowerPageManager.Instance.quanpingsmallParticle.transform.position = bowknot.transform.position;
 

@@ -337,10 +337,10 @@ public class WashGameViewController : BaseView
     {
         AudioManager.Instance.PlaySoundEffect("UI/shiny");
 
-        var comp = t.GetComponent<CollisionTriggerTool>();
-        if (comp)
+        var triggerTool = t.GetComponent<CollisionTriggerTool>();
+        if (triggerTool)
         {
-            comp.SetDragEnable(false);
+            triggerTool.SetDragEnable(false);
         }
 
         // Image raycasts are off while the tool finishes, so it can't be tapped twice; they come
