@@ -39,7 +39,7 @@ public class Level6Story : LevelStoryBase {
 	protected override void ReadData()
 	{
 		base.ReadData ();
-		// One entry per dialogue line, consumed in step with _datas; LEFT maps to false (cast 0)
+		// One entry per dialogue line, consumed in step with _datas; LEFT maps to false
 		// and the rest to true.
 		var result = new []  {DD.LEFT, DD.RIGHT, DD.RIGHT, DD.LEFT, DD.LEFT, DD.RIGHT, DD.LEFT, DD.LEFT, DD.RIGHT, DD.LEFT, DD.RIGHT, DD.LEFT, DD.LEFT, DD.LEFT};
 		_direction = result.ToList ();
